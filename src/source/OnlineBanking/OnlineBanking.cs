@@ -1,0 +1,7 @@
+using System.Runtime.InteropServices;
+
+#region Assembly attributes
+
+[assembly: ComVisible(false)]
+
+#endregion
