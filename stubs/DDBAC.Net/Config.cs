@@ -45,3 +45,16 @@ namespace DDBAC.Net
     public static string ScraperDirectory { set { Directory = value; } }
   }
 }
+
+namespace DDBAC.Net
+{
+  public class BACException : Exception
+  {
+    public BACException(string message) : base(message)
+    {
+      ErrorCustomerText = message;
+    }
+
+    public string ErrorCustomerText { get; private set; }
+  }
+}
