@@ -29,7 +29,7 @@ namespace Lannetra.Components.OnlineBanking
         /// <returns>The status of the check</returns>
         public IbanConverterStatus CheckIban(string iban)
         {
-            return converter.CheckIban(iban);
+            return (IbanConverterStatus)converter.CheckIban(iban);
         }
 
         /// <summary>
@@ -90,7 +90,7 @@ namespace Lannetra.Components.OnlineBanking
                 BankCode = response.BankCode,
                 Bic = response.Bic,
                 Iban = response.Iban,
-                Status = response.Status,
+                Status = (IbanConverterStatus)response.Status,
                 StatusMessage = response.StatusMessage,
                 Success = response.Success
             };

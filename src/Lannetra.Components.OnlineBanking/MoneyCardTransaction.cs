@@ -63,7 +63,7 @@ namespace Lannetra.Components.OnlineBanking
             this.Record = txn.Record;
             this.SequenceNumber = txn.SequenceNumber;
             this.TimeStamp = txn.TimeStamp;
-            this.Type = txn.Type;
+            this.Type = (MoneyCardTransactionType)txn.Type;
         }
         #endregion
     }

@@ -1,4 +1,3 @@
-using DDBAC.IBAN.Konverter;
 using DDBAC.Net;
 using DDBAC.Net.FinTS;
 using DDBAC.Net.FinTS.SEPA;
@@ -185,7 +184,7 @@ namespace Lannetra.Components.OnlineBanking
                         throw new Exception("Der Geschäftsvorfall Echtzeit-Überweisung (HKIPZ) wird nicht unterstützt.");
                     }
                 }
-                else if(this.PaymentType == TransactionType.StandardPayment)
+                else if(this.PaymentType == TransactionType.SinglePayment)
                 {
                     SEPASingRemitt j = new SEPASingRemitt(this.Account.BacAccount);
                     job = j;

@@ -1,6 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
-using DDBAC.Net.FinTS.PrepaidLoad.Parameter;
+using static DDBAC.Net.FinTS.PrepaidLoad.Parameter;
 
 namespace Lannetra.Components.OnlineBanking
 {

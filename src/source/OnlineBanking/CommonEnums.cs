@@ -57,4 +57,13 @@ namespace Lannetra.Components.OnlineBanking
         FormatISO8583,
         FormatPDF
     }
+
+    /// <summary>
+    /// FinTS statement format codes
+    /// </summary>
+    public enum StatementFormats
+    {
+        Mt940 = 1,
+        Pdf = 3
+    }
 }

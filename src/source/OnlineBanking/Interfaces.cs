@@ -143,6 +143,13 @@ namespace Lannetra.Components.OnlineBanking
     }
 
     [ComVisible(true)]
+    [Guid("4D8E2A61-93B7-4C0F-8E15-6A2F0B7C9D43")]
+    [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+    public interface IBaseObject
+    {
+    }
+
+    [ComVisible(true)]
     [Guid("C9FFFC24-A94E-45B7-B156-D3C49DDEC554")]
     [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
     public interface IBaseObjects

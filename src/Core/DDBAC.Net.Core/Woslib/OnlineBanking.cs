@@ -266,7 +266,7 @@ namespace Lannetra.Components.OnlineBanking
         this.Parameters = bankInfo.GetParameters(this.SecurityType);
         if (this.Parameters != null)
         {
-          foreach(var parameter in this.Parameters)
+          foreach(Parameter parameter in this.Parameters)
           {
             switch(parameter.ID)
             {
@@ -396,7 +396,7 @@ namespace Lannetra.Components.OnlineBanking
     {
       var storeMediaTypeDetailID = string.Empty;
       // store parameters to ddbac contact, needed before synchronization
-      foreach (var param in this.Parameters)
+      foreach (Parameter param in this.Parameters)
       {
         switch (param.ID)
         {

@@ -17,7 +17,7 @@ namespace Lannetra.Components.OnlineBanking
       if (account == null)
         throw new Exception("account should be passed.");
 
-      if (account.BacAccount.FindOptimalBPDSegment(Parameter.HBCICode) == null)
+      if (account.BacAccount.FindOptimalBPDSegment(AcctMvmtsSpecifiedPeriodCamt.Parameter.HBCICode) == null)
         return false;
 
       return true;
@@ -28,12 +28,12 @@ namespace Lannetra.Components.OnlineBanking
     /// </summary>
     internal override bool SupportCustomDate(Account account)
     {
-      BACSegment pSegment = account.BacAccount.FindOptimalBPDSegment(Parameter.HBCICode);
+      BACSegment pSegment = account.BacAccount.FindOptimalBPDSegment(AcctMvmtsSpecifiedPeriodCamt.Parameter.HBCICode);
 
       if (pSegment == null)
         throw new Exception("Der Geschäftsvorfall Umsatzabholung über CAMT wird von Ihrer Bank nicht unterstützt.");
 
-      Parameter Param = new Parameter(pSegment);
+      AcctMvmtsSpecifiedPeriodCamt.Parameter Param = new AcctMvmtsSpecifiedPeriodCamt.Parameter(pSegment);
 
       if (Param.AcctMvmtsSpecifiedPeriodCamt.AcctMvmtData_Cutoff.HasValue)
         return true;
@@ -46,12 +46,12 @@ namespace Lannetra.Components.OnlineBanking
       DateTime earliest = DateTime.Today;
 
       /* Get the limitil indications from BPD */
-      BACSegment pSegment = account.BacAccount.FindOptimalBPDSegment(Parameter.HBCICode);
+      BACSegment pSegment = account.BacAccount.FindOptimalBPDSegment(AcctMvmtsSpecifiedPeriodCamt.Parameter.HBCICode);
 
       if (pSegment == null)
         throw new Exception("Der Geschäftsvorfall Umsatzabholung über CAMT wird von Ihrer Bank nicht unterstützt.");
 
-      Parameter Param = new Parameter(pSegment);
+      AcctMvmtsSpecifiedPeriodCamt.Parameter Param = new AcctMvmtsSpecifiedPeriodCamt.Parameter(pSegment);
       if (Param.AcctMvmtsSpecifiedPeriodCamt.AcctMvmtData_Cutoff.HasValue)
         earliest = DateTime.Today.Subtract(new TimeSpan(Param.AcctMvmtsSpecifiedPeriodCamt.AcctMvmtData_Cutoff.Value, 0, 0, 0));
 
@@ -61,12 +61,12 @@ namespace Lannetra.Components.OnlineBanking
     internal override BACTransactionBase GetOrder(int idx, Account account, bool dateRange, DateTime fromDate, DateTime toDate)
     {
       /* Get the supported formats */
-      BACSegment pSegment = account.BacAccount.FindOptimalBPDSegment(Parameter.HBCICode);
+      BACSegment pSegment = account.BacAccount.FindOptimalBPDSegment(AcctMvmtsSpecifiedPeriodCamt.Parameter.HBCICode);
 
       if (pSegment == null)
         throw new Exception("Der Geschäftsvorfall Umsatzabholung über CAMT wird von Ihrer Bank nicht unterstützt.");
 
-      Parameter Param = new Parameter(pSegment);
+      AcctMvmtsSpecifiedPeriodCamt.Parameter Param = new AcctMvmtsSpecifiedPeriodCamt.Parameter(pSegment);
 
       string sCamtDataFormat = Param.AcctMvmtsSpecifiedPeriodCamt.Supported_Camt_DataFormats[0];
 

@@ -10,13 +10,13 @@ namespace Lannetra.Components.OnlineBanking
 {
   internal class RetrieveCreditCardStatements : RetrieveStatementsBase
   {
-    Parameter Parameter;
+    DKKKU.Parameter Parameter;
     internal override bool IsSupported(Account account)
     {
       if (account == null)
         throw new Exception("account should be passed.");
 
-      if (account.BacAccount.FindOptimalBPDSegment(Parameter.HBCICode) == null)
+      if (account.BacAccount.FindOptimalBPDSegment(DKKKU.Parameter.HBCICode) == null)
         return false;  /* Kreditkarten-Umsatzabholung wird nicht unterstützt */
 
       return true;
@@ -27,7 +27,7 @@ namespace Lannetra.Components.OnlineBanking
     /// </summary>
     internal override bool SupportCustomDate(Account account)
     {
-      Parameter Param = GetParameter(account);
+      DKKKU.Parameter Param = GetParameter(account);
       if (Param.Param.ZeitraumMoeglich.HasValue)
       {
         if (Param.Param.ZeitraumMoeglich.Value)
@@ -37,17 +37,17 @@ namespace Lannetra.Components.OnlineBanking
       return false;
     }
 
-    private Parameter GetParameter(Account account)
+    private DKKKU.Parameter GetParameter(Account account)
     {
       if (Parameter != null)
         return Parameter;
       /* Get the limitil indications from BPD */
-      BACSegment pSegment = account.BacAccount.FindOptimalBPDSegment(Parameter.HBCICode);
+      BACSegment pSegment = account.BacAccount.FindOptimalBPDSegment(DKKKU.Parameter.HBCICode);
 
       if (pSegment == null)
         throw new Exception("Der Geschäftsvorfall Kreditkarte Umsatzabholung wird von Ihrer Bank nicht unterstützt.");
 
-      var param = new Parameter(pSegment);
+      var param = new DKKKU.Parameter(pSegment);
       Parameter = param;
       return Parameter;
     }
@@ -56,7 +56,7 @@ namespace Lannetra.Components.OnlineBanking
     {
       DateTime earliest = DateTime.Today;
  
-      Parameter Param = GetParameter(account);
+      DKKKU.Parameter Param = GetParameter(account);
 
       earliest = DateTime.Today.Subtract(new TimeSpan(60,0,0,0));
       if (Param.Param.ZeitraumMoeglich.HasValue)

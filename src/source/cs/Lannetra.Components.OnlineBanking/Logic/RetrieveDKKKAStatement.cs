@@ -51,7 +51,7 @@ namespace Lannetra.Components.OnlineBanking
             geschaeftsVorfall.Abrechnungskennzeichen = this.ElectronicStatement.Id;
 
             // HIKKAS and HIKKAE => Statement Type
-            if (this.ElectronicStatement.StatementFormat == ElectronicStatementFormat.None)
+            if (this.ElectronicStatement.StatementFormat == ElectronicStatementFormat.FormatNotSpecified)
             {
                 this.ElectronicStatement.StatementFormat = this.Format;
             }
