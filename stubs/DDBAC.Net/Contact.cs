@@ -330,6 +330,9 @@ namespace DDBAC.Net
 
     #region Authentication and synchronisation
 
+    /// <summary>The bank's text for the last refused authentication.</summary>
+    internal string LastRefusal { get; private set; }
+
     public BACSecureString GetPin() { return pin; }
     public void SetPin(BACSecureString pin) { this.pin = pin; }
 
@@ -337,13 +340,17 @@ namespace DDBAC.Net
     {
       SimBank bank = SimBank.ForBankCode(BankCode);
       if (bank == null)
+      {
+        LastRefusal = "Die Bank " + BankCode + " ist nicht erreichbar.";
         return null;
+      }
       try
       {
         bank.Authenticate(UserID, pin.Value);
       }
       catch (BankRefusal refusal)
       {
+        LastRefusal = refusal.Message;
         BACConfig.Trace("Authenticate " + UserID + ": " + refusal.Code + " " + refusal.Message);
         return null;
       }
