@@ -78,6 +78,7 @@ namespace Lannetra.Components.OnlineBanking
             BACDialogResults result = newContact.BacContact.NewWizard(parentWindow);
             if (result == BACDialogResults.DialogResultOK)
             {
+                newContact.Load();
                 contacts.Add(newContact);
                 ExternalMode = false;
                 return newContact;

@@ -84,6 +84,8 @@ namespace Lannetra.Components.OnlineBanking
         BankDialog = null;
       }
 
+      Contact = null;
+      BankNotices = string.Empty;
       if (SecurityMedium != null)
       {
         SecurityMedium.Dispose();
@@ -91,8 +93,6 @@ namespace Lannetra.Components.OnlineBanking
         return true;
       }
 
-      Contact = null;
-      BankNotices = string.Empty;
       return false;
     }
   }
