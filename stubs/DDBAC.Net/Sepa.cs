@@ -93,7 +93,7 @@ namespace DDBAC.Net
       element.SetAttributeValue("Name", order.Name);
       element.SetAttributeValue("Iban", order.ToAccount.IBAN);
       element.SetAttributeValue("Bic", order.ToAccount.BIC);
-      element.SetAttributeValue("Amount", order.Amount.ToString(CultureInfo.InvariantCulture));
+      element.SetAttributeValue("Amount", order.Amount.ToString("0.00", CultureInfo.InvariantCulture));
       element.SetAttributeValue("Currency", order.CurrencyCode);
       element.SetAttributeValue("Purpose", order.Purpose);
       element.SetAttributeValue("EndToEndId", order.EndToEndId);

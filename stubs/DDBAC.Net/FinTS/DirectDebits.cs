@@ -2,9 +2,36 @@
 // the SEPA direct-debit jobs (core and B2B, single and multiple); the simulated bank books the credits
 // on the execution date.
 using System.Xml.Linq;
+using DDBAC.Net.FinTS;
 
 namespace DDBAC.Net.FinTS.SEPA
 {
+  /// <summary>What the simulated bank does with direct debits.</summary>
+  internal static class DirectDebitBank
+  {
+    /// <summary>Checks a direct-debit message (lead time of its sequence type, totals field when given) and books its credits on the execution date: one per order, or one of the total for a batch booking.</summary>
+    internal static void Submit(BACTransactionBase job, SimBank bank, XElement account, BACSepaMessage message, int?[] leadTime, BACAmount totals, bool batch, bool b2b)
+    {
+      PaymentBank.Check(bank, account, message);
+      PaymentBank.LeadTime(message.ExecutionDate, leadTime[0], leadTime[1]);
+      if (totals != null && totals.Value != message.Total)
+        throw new BankRefusal(9010, "Das Summenfeld " + totals.Value + " stimmt nicht mit der Summe der Lastschriften " + message.Total + " überein.");
+      string text = b2b ? "SEPA-Firmenlastschrift" : "SEPA-Basislastschrift";
+      if (batch && message.Orders.Count > 1)
+        PaymentBank.Book(account, message.ExecutionDate, message.Total, null, null, "SEPA-Sammeleinzug mit " + message.Orders.Count + " Lastschriften", "192", text);
+      else
+        foreach (BACSepaOrder order in message.Orders)
+        {
+          XElement booking = PaymentBank.Book(account, message.ExecutionDate, order.Amount, order.Name, order.ToAccount.IBAN, order.Purpose, b2b ? "174" : "171", text);
+          booking.SetAttributeValue("Bic", order.ToAccount.BIC);
+          booking.SetAttributeValue("EndToEndId", order.EndToEndId);
+          booking.SetAttributeValue("MandateId", order.MandateId);
+          booking.SetAttributeValue("CreditorId", order.CreditorId);
+        }
+      job.Answer(10, "Die Lastschrift wurde zum " + message.ExecutionDate.ToString("dd.MM.yyyy") + " entgegengenommen.");
+    }
+  }
+
   public class BACSingDirDebParam
   {
     internal BACSingDirDebParam(BACSegment segment)
@@ -21,6 +48,11 @@ namespace DDBAC.Net.FinTS.SEPA
     public int? Min_LeadTime_FNAL { get; private set; }
     public int? Max_LeadTime_FNAL { get; private set; }
     public string AllowedPurposeCodes { get; private set; }
+
+    internal int?[] LeadTime(string dirDebType)
+    {
+      return dirDebType == "FRST" || dirDebType == "OOFF" ? new[] { Min_LeadTime_FRST, Max_LeadTime_FRST } : new[] { Min_LeadTime_FNAL, Max_LeadTime_FNAL };
+    }
   }
 
   public class BACMultDirDebParam
@@ -41,6 +73,11 @@ namespace DDBAC.Net.FinTS.SEPA
     public int? Max_LeadTime_FNALRCUR { get; private set; }
     public bool? TotalsField_Required { get; private set; }
     public string AllowedPurposeCodes { get; private set; }
+
+    internal int?[] LeadTime(string dirDebType)
+    {
+      return dirDebType == "FRST" || dirDebType == "OOFF" ? new[] { Min_LeadTime_FRSTOOFF, Max_LeadTime_FRSTOOFF } : new[] { Min_LeadTime_FNALRCUR, Max_LeadTime_FNALRCUR };
+    }
   }
 
   public class SubmitPostdatedSEPASingDirDeb : BACTransactionBase
@@ -54,7 +91,8 @@ namespace DDBAC.Net.FinTS.SEPA
 
     internal override void Execute(SimBank bank, XElement user, XElement account)
     {
-      throw new BankRefusal(9999, "nicht simuliert");
+      BACSingDirDebParam param = new Parameter(PaymentBank.Segment(bank, Parameter.HBCICode)).SubmitPostdatedSEPADirDebParam;
+      DirectDebitBank.Submit(this, bank, account, SEPAPainMessage, param.LeadTime(SEPAPainMessage.DirDebType), null, false, false);
     }
 
     public class Parameter
@@ -81,7 +119,8 @@ namespace DDBAC.Net.FinTS.SEPA
 
     internal override void Execute(SimBank bank, XElement user, XElement account)
     {
-      throw new BankRefusal(9999, "nicht simuliert");
+      BACSingDirDebParam param = new Parameter(PaymentBank.Segment(bank, Parameter.HBCICode)).SubmitPostdatedSEPAB2BSingDirDeb_Param;
+      DirectDebitBank.Submit(this, bank, account, SEPAPainMessage, param.LeadTime(SEPAPainMessage.DirDebType), null, false, true);
     }
 
     public class Parameter
@@ -110,7 +149,8 @@ namespace DDBAC.Net.FinTS.SEPA
 
     internal override void Execute(SimBank bank, XElement user, XElement account)
     {
-      throw new BankRefusal(9999, "nicht simuliert");
+      BACMultDirDebParam param = new Parameter(PaymentBank.Segment(bank, Parameter.HBCICode)).SubmitPostdatedSEPAMultDirDeb_Param;
+      DirectDebitBank.Submit(this, bank, account, SEPAPainMessage, param.LeadTime(SEPAPainMessage.DirDebType), param.TotalsField_Required == true || TotalsField.Value != null ? TotalsField : null, !SingBooking_Desired, false);
     }
 
     public class Parameter
@@ -139,7 +179,8 @@ namespace DDBAC.Net.FinTS.SEPA
 
     internal override void Execute(SimBank bank, XElement user, XElement account)
     {
-      throw new BankRefusal(9999, "nicht simuliert");
+      BACMultDirDebParam param = new Parameter(PaymentBank.Segment(bank, Parameter.HBCICode)).SubmitPostdatedSEPAMultDirDeb_Param;
+      DirectDebitBank.Submit(this, bank, account, SEPAPainMessage, param.LeadTime(SEPAPainMessage.DirDebType), param.TotalsField_Required == true || TotalsField.Value != null ? TotalsField : null, !SingBooking_Desired, true);
     }
 
     public class Parameter
