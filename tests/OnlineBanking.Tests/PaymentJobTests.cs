@@ -301,6 +301,11 @@ namespace OnlineBanking.Tests
         Assert.True(send.DirectDebitOrders.GetOrder(1).Accepted);
       }
       Assert.Equal(1000m, Balance(giro));
+      RetrieveStatements statements = Job<RetrieveStatements>();
+      Assert.True(statements.Retrieve(IntPtr.Zero, false, DateTime.MinValue, DateTime.MinValue), statements.ResultMessages);
+      Statement[] credits = Enumerable.Range(0, statements.NonBookedStatements.Count).Select(statements.NonBookedStatements.GetItem).ToArray();
+      Assert.Equal(new[] { 70m, 70m, 30m, 40m, 30m, 40m }, credits.Select(c => c.Amount));
+      Assert.All(credits, c => Assert.Equal(DateTime.Today.AddDays(3), c.EntryDate));
     }
 
     [Fact]

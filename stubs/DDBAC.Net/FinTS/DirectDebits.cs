@@ -15,7 +15,7 @@ namespace DDBAC.Net.FinTS.SEPA
       PaymentBank.Check(bank, account, message);
       PaymentBank.LeadTime(message.ExecutionDate, leadTime[0], leadTime[1]);
       if (totals != null && totals.Value != message.Total)
-        throw new BankRefusal(9010, "Das Summenfeld " + totals.Value + " stimmt nicht mit der Summe der Lastschriften " + message.Total + " überein.");
+        throw new BankRefusal(9010, "Das Summenfeld stimmt nicht mit der Summe der Lastschriften (" + message.Total + " EUR) überein.");
       string text = b2b ? "SEPA-Firmenlastschrift" : "SEPA-Basislastschrift";
       if (batch && message.Orders.Count > 1)
         PaymentBank.Book(account, message.ExecutionDate, message.Total, null, null, "SEPA-Sammeleinzug mit " + message.Orders.Count + " Lastschriften", "192", text);

@@ -154,7 +154,7 @@ namespace DDBAC.Net.FinTS.SEPA
     {
       PaymentBank.Check(bank, account, SEPAPainMessage);
       if (TotalsField.Value != SEPAPainMessage.Total)
-        throw new BankRefusal(9010, "Das Summenfeld " + TotalsField.Value + " stimmt nicht mit der Summe der Aufträge " + SEPAPainMessage.Total + " überein.");
+        throw new BankRefusal(9010, "Das Summenfeld stimmt nicht mit der Summe der Aufträge (" + SEPAPainMessage.Total + " EUR) überein.");
       PaymentBank.Debit(user, account, SEPAPainMessage, !SingleBooking_Desired, "SEPA-Sammelüberweisung");
     }
   }
