@@ -272,7 +272,7 @@ namespace DDBAC.Net.FinTS
       {
         SingRemitt_Param = new BACSingRemittParam
         {
-          Supported_TextKeys = (segment.Str("Supported_TextKeys") ?? string.Empty).Split(';', System.StringSplitOptions.RemoveEmptyEntries),
+          Supported_TextKeys = (segment.Str("Supported_TextKeys") ?? string.Empty).Split(';', StringSplitOptions.RemoveEmptyEntries),
           MaxNo_PaymtPurposeLines = segment.Int("MaxNo_PaymtPurposeLines")
         };
       }
@@ -317,7 +317,7 @@ namespace DDBAC.Net.FinTS
       if (provider == null)
         throw new BankRefusal(9010, "Der Anbieter " + Provider + " wird nicht angeboten.");
       decimal amount = PrepaidAmount.Value ?? 0m;
-      bool listed = (provider.AvailableAmounts ?? string.Empty).Split(';').Any(a => a.Trim() == amount.ToString(CultureInfo.InvariantCulture));
+      bool listed = (provider.AvailableAmounts ?? string.Empty).Split(';').Any(a => decimal.TryParse(a, NumberStyles.Number, CultureInfo.InvariantCulture, out decimal offered) && offered == amount);
       bool inRange = provider.AmountSelectionAllowed == true && amount >= (provider.MinPrepaidAmount ?? 0) && amount <= (provider.MaxPrepaidAmount ?? 0);
       if (amount <= 0 || !(listed || inRange) || (PrepaidAmount.Currency ?? "EUR") != "EUR")
         throw new BankRefusal(9010, "Der Betrag " + amount + " EUR wird für " + provider.ProviderName + " nicht angeboten.");
