@@ -3,6 +3,7 @@
 // and reports each account's transaction to a callback.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Xml.Linq;
 
 namespace DDBAC.Net
@@ -72,9 +73,65 @@ namespace DDBAC.Net
     public BACTicket Ticket { get; set; }
     public List<BACBatchAccount> Accounts { get; private set; }
 
+    /// <summary>Runs the fund account retrieval for each account in one dialog; the result carries every return code.</summary>
     public BACMessage Execute(IBACSecurity security, Action<BACBatchTransaction> onTransactionCompleted)
     {
-      return new BACMessage(9999, "nicht simuliert");
+      using (BACDialog dialog = new BACDialog(contact, null, security, Ticket))
+      {
+        BACMessage begun = dialog.BeginDialog(BACDialogTypes.BPD_UPP_Query, contact.CustomerID, null);
+        if (begun.ResultCode >= 9000)
+          return begun;
+        List<BACStatusSegmentCode> codes = new List<BACStatusSegmentCode>(begun.Transactions[0].StatusSegment.StatusSegmentCodes);
+        foreach (BACBatchAccount batchAccount in Accounts)
+        {
+          BACBatchTransaction transaction = new BACBatchTransaction { Skipped = true };
+          if (batchAccount.Account.AvailableTransactions.Any(t => t.Type == "DKFAF"))
+          {
+            FundAccountsJob job = new FundAccountsJob(batchAccount.Account);
+            BACStatusSegment status = dialog.ExecuteOrder(job).Transactions[0].StatusSegment;
+            codes.AddRange(status.StatusSegmentCodes);
+            transaction = new BACBatchTransactionFundAccounts { StatusSegment = status, FundAccounts = job.Responses };
+          }
+          onTransactionCompleted(transaction);
+        }
+        dialog.EndDialog(null);
+        return new BACMessage(codes);
+      }
+    }
+  }
+
+  /// <summary>DKFAF: the account's holdings as fund account positions (value = quantity x redemption price).</summary>
+  internal class FundAccountsJob : BACJob<BACBatchFundAccounts>
+  {
+    internal FundAccountsJob(BACAccount account) : base(account)
+    {
+    }
+
+    internal override string Code { get { return "DKFAF"; } }
+
+    internal override void Execute(SimBank bank, XElement user, XElement account)
+    {
+      string currency = (string)account.Attribute("Currency") ?? "EUR";
+      List<XElement> holdings = account.Elements("Holding").ToList();
+      decimal total = holdings.Sum(h => SimBank.Decimal(h, "Quantity") * SimBank.Decimal(h, "Price"));
+      foreach (XElement h in holdings)
+        Responses.Add(new BACBatchFundAccounts
+        {
+          GesamtwertDepotWert = total,
+          Bestandsdatum = DateTime.Today,
+          Fondsdepotposition = new BACFundPosition
+          {
+            Gattungsbezeichnung = (string)h.Attribute("Name"),
+            Isin = (string)h.Attribute("Isin"),
+            Fondsproduktnummer = (string)h.Attribute("Wkn"),
+            Fondswaehrung = (string)h.Attribute("PriceCurrency") ?? currency,
+            DatumDerPreisermittlung = h.Attribute("PriceDate") == null ? (DateTime?)null : SimBank.Date(h, "PriceDate"),
+            Devisenkurs = h.Attribute("ExchangeRate") == null ? (decimal?)null : SimBank.Decimal(h, "ExchangeRate"),
+            ErmittelterRuecknahmepreis = SimBank.Decimal(h, "Price"),
+            KontenbestandInStueck = SimBank.Decimal(h, "Quantity"),
+            Kontenbestand = SimBank.Decimal(h, "Quantity") * SimBank.Decimal(h, "Price")
+          }
+        });
     }
   }
 }

@@ -3,11 +3,85 @@
 // and the simulated bank's answers to them from the account's Statement elements.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
+using System.Text;
 using System.Xml.Linq;
 
 namespace DDBAC.Net.FinTS
 {
+  /// <summary>The account's Statement elements: Year, Number (account statements) or Id (credit card statements),
+  /// Start, End (period), Format (1 = MT940, 3 = PDF, when the job names none), ReceiptCode, Received.</summary>
+  internal static class Documents
+  {
+    internal static DateTime Start(XElement s) { return SimBank.Date(s, "Start"); }
+    internal static DateTime End(XElement s) { return SimBank.Date(s, "End"); }
+    internal static bool Received(XElement s) { return (bool?)s.Attribute("Received") ?? false; }
+    internal static BACPeriod Period(XElement s) { return new BACPeriod { Start_Date = Start(s), End_Date = End(s) }; }
+    internal static decimal Closing(XElement account, XElement s) { return Bookings.Balance(account, End(s).AddDays(1)); }
+
+    internal static List<XElement> All(XElement account)
+    {
+      return account.Elements("Statement").OrderBy(s => (int?)s.Attribute("Year")).ThenBy(s => (int?)s.Attribute("Number")).ThenBy(End).ToList();
+    }
+
+    /// <summary>The statement with the year and number asked for; without them the statements not yet received.</summary>
+    internal static List<XElement> Asked(XElement segment, XElement account, int? year, int? number)
+    {
+      if (year.GetValueOrDefault() == 0)
+        return All(account).Where(s => !Received(s)).ToList();
+      if ((bool?)segment.Attribute("AcctStatementNo_Allowed") != true)
+        throw new BankRefusal(9010, "Der Abruf eines bestimmten Kontoauszugs ist nicht zulässig.");
+      XElement statement = All(account).FirstOrDefault(s => (int?)s.Attribute("Year") == year && (int?)s.Attribute("Number") == number);
+      if (statement == null)
+        throw new BankRefusal(9010, "Der Kontoauszug " + number + "/" + year + " ist nicht vorhanden.");
+      return new List<XElement> { statement };
+    }
+
+    /// <summary>The statement as a one-page PDF: period, balances and the booked bookings.</summary>
+    internal static byte[] Pdf(BACAccount acc, XElement account, XElement s)
+    {
+      string currency = Bookings.Currency(account);
+      List<string> lines = new List<string>
+      {
+        "Kontoauszug " + ((string)s.Attribute("Id") ?? (string)s.Attribute("Number") + "/" + (string)s.Attribute("Year")),
+        acc.AcctName + " " + acc.IBAN,
+        "Zeitraum " + Start(s).ToString("dd.MM.yyyy") + " - " + End(s).ToString("dd.MM.yyyy"),
+        "Anfangssaldo " + Money(Bookings.Balance(account, Start(s))) + " " + currency
+      };
+      foreach (XElement b in Bookings.Of(account, true).Where(b => SimBank.Date(b, "Date") >= Start(s) && SimBank.Date(b, "Date") <= End(s)))
+        lines.Add(SimBank.Date(b, "Date").ToString("dd.MM.") + " " + (string)b.Attribute("Name") + " " + (string)b.Attribute("Purpose") + " " + Money(SimBank.Decimal(b, "Amount")));
+      lines.Add("Endsaldo " + Money(Closing(account, s)) + " " + currency);
+      string text = "BT /F1 11 Tf 14 TL 50 800 Td" + string.Concat(lines.Select(l => " (" + l.Replace("\\", "\\\\").Replace("(", "\\(").Replace(")", "\\)") + ") '")) + " ET";
+      string[] objects =
+      {
+        "<< /Type /Catalog /Pages 2 0 R >>",
+        "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+        "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 595 842] /Resources << /Font << /F1 4 0 R >> >> /Contents 5 0 R >>",
+        "<< /Type /Font /Subtype /Type1 /BaseFont /Helvetica /Encoding /WinAnsiEncoding >>",
+        "<< /Length " + text.Length + " >>\nstream\n" + text + "\nendstream"
+      };
+      StringBuilder pdf = new StringBuilder("%PDF-1.4\n");
+      List<int> offsets = new List<int>();
+      for (int i = 0; i < objects.Length; i++)
+      {
+        offsets.Add(pdf.Length);
+        pdf.Append(i + 1).Append(" 0 obj\n").Append(objects[i]).Append("\nendobj\n");
+      }
+      int xref = pdf.Length;
+      pdf.Append("xref\n0 ").Append(objects.Length + 1).Append("\n0000000000 65535 f \n");
+      foreach (int offset in offsets)
+        pdf.Append(offset.ToString("D10")).Append(" 00000 n \n");
+      pdf.Append("trailer\n<< /Size ").Append(objects.Length + 1).Append(" /Root 1 0 R >>\nstartxref\n").Append(xref).Append("\n%%EOF\n");
+      return Encoding.Latin1.GetBytes(pdf.ToString());
+    }
+
+    static string Money(decimal amount)
+    {
+      return amount.ToString("0.00", CultureInfo.InvariantCulture).Replace('.', ',');
+    }
+  }
+
   public class AcctStatementList : BACJob<AcctStatementList.Response>
   {
     public AcctStatementList(BACAccount account) : base(account)
@@ -18,7 +92,17 @@ namespace DDBAC.Net.FinTS
 
     internal override void Execute(SimBank bank, XElement user, XElement account)
     {
-      throw new BankRefusal(9999, "nicht simuliert");
+      // The response segment's data element groups are values separated by ';': the library reads the second value.
+      foreach (XElement s in Documents.All(account))
+        Responses.Add(new Response
+        {
+          Year = (int?)s.Attribute("Year"),
+          AcctStatementNo = (int?)s.Attribute("Number"),
+          RequestPossible = true,
+          Date = Documents.End(s).AddDays(1),
+          ResponseSegment = new BACSegment(new XElement("Job", new XAttribute("Code", "HIKAU"),
+            new XAttribute("Quittierung", (string)s.Attribute("ReceiptCode") + ";" + (Documents.Received(s) ? 1 : 2)), new XAttribute("Erstellart", ";Online")))
+        });
     }
 
     public class Response
@@ -44,7 +128,17 @@ namespace DDBAC.Net.FinTS
 
     internal override void Execute(SimBank bank, XElement user, XElement account)
     {
-      throw new BankRefusal(9999, "nicht simuliert");
+      Responses.Add(new Response
+      {
+        Abrechnungsinformation = Documents.All(account).Select(s => new Response.__Abrechnungsinformation
+        {
+          Abrechnungsdatum = Documents.End(s).ToString("yyyyMMdd"),
+          Abrechnungskennzeichen = (string)s.Attribute("Id"),
+          AbrechnungBereitsAbgerufen = Documents.Received(s),
+          AbrechnungsbetragWert = Math.Abs(Documents.Closing(account, s)),
+          AbrechnungsbetragSollHabenKennzeichen = Documents.Closing(account, s) < 0 ? "D" : "C"
+        }).ToList()
+      });
     }
 
     public class Response
@@ -76,7 +170,27 @@ namespace DDBAC.Net.FinTS
 
     internal override void Execute(SimBank bank, XElement user, XElement account)
     {
-      throw new BankRefusal(9999, "nicht simuliert");
+      XElement segment = bank.FindJob(Parameter.HBCICode);
+      IEnumerable<string> formats = new Parameter(new BACSegment(segment)).AcctStatement_Param.Supported_StatementFormats;
+      foreach (XElement s in Documents.Asked(segment, account, Year, AcctStatementNo))
+      {
+        int format = AcctStatement_Format.GetValueOrDefault() != 0 ? AcctStatement_Format.Value : (int?)s.Attribute("Format") ?? 1;
+        if (!formats.Contains(format.ToString()))
+          throw new BankRefusal(9010, "Das Kontoauszugsformat " + format + " wird nicht unterstützt.");
+        byte[] data = format == 1 ? Encoding.Latin1.GetBytes(Bookings.Mt940(ExecutingAccount, account, Documents.Start(s), Documents.End(s), (string)s.Attribute("Number")))
+          : Documents.Pdf(ExecutingAccount, account, s);
+        Responses.Add(new Response
+        {
+          BookedTrans = Convert.ToHexString(data),
+          AcctStatement_Format = format,
+          ReceiptCode = (string)s.Attribute("ReceiptCode"),
+          Statement_Period = Documents.Period(s),
+          AcctStatementNo = (int?)s.Attribute("Number"),
+          Year = (int?)s.Attribute("Year")
+        });
+      }
+      if (Responses.Count == 0)
+        Answer(3010, "Es liegen keine neuen Kontoauszüge vor.");
     }
 
     public class Parameter
@@ -130,7 +244,17 @@ namespace DDBAC.Net.FinTS
 
     internal override void Execute(SimBank bank, XElement user, XElement account)
     {
-      throw new BankRefusal(9999, "nicht simuliert");
+      foreach (XElement s in Documents.Asked(bank.FindJob(Parameter.HBCICode), account, Year, AcctStatementNo))
+        Responses.Add(new Response
+        {
+          Berichtszeitraum = Documents.Period(s),
+          AcctStatementNo = (int?)s.Attribute("Number"),
+          Year = (int?)s.Attribute("Year"),
+          BookedTrans = new BACDataObject(Documents.Pdf(ExecutingAccount, account, s)),
+          ReceiptCode = s.Attribute("ReceiptCode") == null ? null : new BACDataObject(Encoding.UTF8.GetBytes((string)s.Attribute("ReceiptCode")))
+        });
+      if (Responses.Count == 0)
+        Answer(3010, "Es liegen keine neuen Kontoauszüge vor.");
     }
 
     public class Parameter
@@ -174,7 +298,17 @@ namespace DDBAC.Net.FinTS
 
     internal override void Execute(SimBank bank, XElement user, XElement account)
     {
-      throw new BankRefusal(9999, "nicht simuliert");
+      XElement s = Documents.All(account).FirstOrDefault(x => string.IsNullOrEmpty(Abrechnungskennzeichen) ? !Documents.Received(x) : (string)x.Attribute("Id") == Abrechnungskennzeichen);
+      if (s == null)
+        throw new BankRefusal(9010, "Die Kreditkartenabrechnung " + Abrechnungskennzeichen + " ist nicht vorhanden.");
+      string currency = Bookings.Currency(account);
+      Responses.Add(new Response
+      {
+        Anfangssaldo = Bookings.Saldo(Bookings.Balance(account, Documents.Start(s)), currency, Documents.Start(s), "yyyy-MM-dd"),
+        Abrechnungssaldo = Bookings.Saldo(Documents.Closing(account, s), currency, Documents.End(s), "yyyy-MM-dd"),
+        Kreditkartenabrechnung = Convert.ToHexString(Documents.Pdf(ExecutingAccount, account, s)),
+        Quittungscode = (string)s.Attribute("ReceiptCode") ?? string.Empty
+      });
     }
 
     public class Parameter
@@ -216,7 +350,11 @@ namespace DDBAC.Net.FinTS
 
     internal override void Execute(SimBank bank, XElement user, XElement account)
     {
-      throw new BankRefusal(9999, "nicht simuliert");
+      string code = ReferencingOrder ?? (ReferencingOrderBin == null ? null : Encoding.UTF8.GetString(ReferencingOrderBin));
+      XElement s = Documents.All(account).FirstOrDefault(x => !string.IsNullOrEmpty(code) && (string)x.Attribute("ReceiptCode") == code);
+      if (s == null)
+        throw new BankRefusal(9010, "Der Quittungscode " + code + " ist unbekannt.");
+      s.SetAttributeValue("Received", "true");
     }
   }
 }
