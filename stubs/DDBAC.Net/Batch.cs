@@ -113,7 +113,7 @@ namespace DDBAC.Net
     {
       string currency = (string)account.Attribute("Currency") ?? "EUR";
       List<XElement> holdings = account.Elements("Holding").ToList();
-      decimal total = holdings.Sum(h => SimBank.Decimal(h, "Quantity") * SimBank.Decimal(h, "Price"));
+      decimal total = holdings.Sum(h => Value(h));
       foreach (XElement h in holdings)
         Responses.Add(new BACBatchFundAccounts
         {
@@ -129,9 +129,14 @@ namespace DDBAC.Net
             Devisenkurs = h.Attribute("ExchangeRate") == null ? (decimal?)null : SimBank.Decimal(h, "ExchangeRate"),
             ErmittelterRuecknahmepreis = SimBank.Decimal(h, "Price"),
             KontenbestandInStueck = SimBank.Decimal(h, "Quantity"),
-            Kontenbestand = SimBank.Decimal(h, "Quantity") * SimBank.Decimal(h, "Price")
+            Kontenbestand = Value(h)
           }
         });
+    }
+
+    static decimal Value(XElement holding)
+    {
+      return Math.Round(SimBank.Decimal(holding, "Quantity") * SimBank.Decimal(holding, "Price"), 2);
     }
   }
 }
