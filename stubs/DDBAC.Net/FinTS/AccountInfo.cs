@@ -85,7 +85,7 @@ namespace DDBAC.Net.FinTS
         XElement tx = new XElement(z + "TxDtls",
           new XElement(z + "Refs", new XElement(z + "EndToEndId", (string)b.Attribute("EndToEndId") ?? "NOTPROVIDED"),
             b.Attribute("MandateId") == null ? null : new XElement(z + "MndtId", (string)b.Attribute("MandateId"))),
-          new XElement(z + "BkTxCd", new XElement(z + "Prtry", new XElement(z + "Cd", "NMSC+" + code + ((string)b.Attribute("PrimaNota") == null ? "" : "+" + (string)b.Attribute("PrimaNota"))), new XElement(z + "Issr", "DK"))),
+          new XElement(z + "BkTxCd", new XElement(z + "Prtry", new XElement(z + "Cd", "NMSC+" + code + (b.Attribute("PrimaNota") == null ? "" : "+" + (string)b.Attribute("PrimaNota"))), new XElement(z + "Issr", "DK"))),
           new XElement(z + "RltdPties",
             new XElement(z + party, new XElement(z + "Nm", (string)b.Attribute("Name")),
               b.Attribute("CreditorId") == null ? null : new XElement(z + "Id", new XElement(z + "PrvtId", new XElement(z + "Othr", new XElement(z + "Id", (string)b.Attribute("CreditorId")))))),
