@@ -28,8 +28,7 @@ namespace DDBAC.Net.FinTS
     /// <summary>Refuses a debit the booked balance and the credit line do not cover.</summary>
     internal static void Cover(XElement account, decimal amount)
     {
-      decimal available = SimBank.Decimal(account, "Balance") + SimBank.Decimal(account, "CreditLine")
-        + account.Elements("Booking").Where(b => (bool?)b.Attribute("Booked") != false).Sum(b => SimBank.Decimal(b, "Amount"));
+      decimal available = Bookings.Balance(account, DateTime.MaxValue) + SimBank.Decimal(account, "CreditLine");
       if (amount > available)
         throw new BankRefusal(9170, "Die Kontodeckung reicht nicht aus (verfügbar " + Money(available) + " EUR).");
     }
