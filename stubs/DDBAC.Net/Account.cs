@@ -75,10 +75,12 @@ namespace DDBAC.Net
       get { return (Get("Jobs") ?? string.Empty).Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries).Select(j => new AvailableTransaction(j)).ToList(); }
     }
 
-    /// <summary>The bank's parameter segment for a job, when the bank offers the job; null otherwise.</summary>
+    /// <summary>The bank's parameter segment for a job, when the bank offers the job and the account allows it; null otherwise.</summary>
     public BACSegment FindOptimalBPDSegment(string hbciCode)
     {
-      return Contact == null ? null : Contact.FindSegment(hbciCode);
+      if (Contact == null || !AvailableTransactions.Any(t => SimBank.BpdCode(t.Type) == hbciCode))
+        return null;
+      return Contact.FindSegment(hbciCode);
     }
 
     public class AvailableTransaction

@@ -48,7 +48,7 @@ namespace DDBAC.Net
       XmlElement values = param.CreateElement("Param");
       param.AppendChild(values);
       if (contact != null)
-        foreach (string key in new[] { "BankCode", "UserID", "CustomerID", "Name" })
+        foreach (string key in new[] { "BankCode", "UserID", "CustomerID" })
           values.SetAttribute(key, contact[key]);
       if (items != null)
         values.SetAttribute("Items", items);

@@ -48,9 +48,9 @@ namespace OnlineBanking.Tests
       contact.Save();
 
       Assert.False(File.Exists(Path.Combine(bank.Dir, "Contacts.xml")));
-      Assert.Equal(1, bank.Banking.GetContacts("").Count);
+      Assert.Same(contact, bank.Contacts.FindContact("max", "12030000", SecurityMediaType.PinTanConnection));
       bank.Contacts.Delete(contact);
-      Assert.Equal(0, bank.Banking.GetContacts("").Count);
+      Assert.Equal(0, bank.Contacts.Count);
     }
 
     [Fact]
@@ -289,14 +289,16 @@ namespace OnlineBanking.Tests
     {
       using TestBank bank = new TestBank();
       Contact contact = bank.NewContact();
-      RetrieveBalance balance = new RetrieveBalance();
-      balance.SetContext(bank.Connect(contact), contact.Accounts.GetAccount(1));
+      SendRemittance remittance = new SendRemittance { PaymentType = TransactionType.SinglePayment };
+      remittance.SetContext(bank.Connect(contact), contact.Accounts.GetAccount(1));
+      remittance.Orders.Add(new Order { Name = "Stadtwerke", Iban = "DE89370400440532013000", Bic = "COBADEFFXXX", Amount = 42.10m, Currency = "EUR", Purpose = "Abschlag" });
 
-      Assert.False(balance.Retrieve(IntPtr.Zero));
+      Assert.False(remittance.Send(IntPtr.Zero));
 
-      Assert.Equal(9210, balance.ResultCode);
-      Assert.True(balance.HasMessageBeenSent);
-      Assert.Contains("HKSAL ist für dieses Konto nicht zugelassen", balance.ErrorMessage);
+      Assert.Equal(9210, remittance.ResultCode);
+      Assert.True(remittance.HasMessageBeenSent);
+      Assert.Contains("HKCCS ist für dieses Konto nicht zugelassen", remittance.ErrorMessage);
+      Assert.False(remittance.Orders.GetOrder(0).Accepted);
     }
   }
 }
