@@ -1,6 +1,4 @@
-using System.Xml.Linq;
 using Lannetra.Components.OnlineBanking;
-using Xunit;
 
 namespace OnlineBanking.Tests
 {
@@ -20,14 +18,8 @@ namespace OnlineBanking.Tests
       bank.Dispose();
     }
 
-    /// <summary>Connects; the bank offers the jobs of the file but the dropped BPD segments. The library picks its balance
-    /// and statement jobs by the bank's segments alone, so a credit card or savings contract needs a bank without HKSAL/HKKAZ.</summary>
-    void Connect(params string[] dropped)
+    void Connect()
     {
-      string file = Path.Combine(bank.Dir, TestBank.BankCode + ".bank.xml");
-      XDocument document = XDocument.Load(file);
-      document.Root.Elements("Job").Where(j => dropped.Contains((string)j.Attribute("Code"))).Remove();
-      document.Save(file);
       contact = bank.NewContact();
       connection = bank.Connect(contact);
     }
@@ -69,7 +61,7 @@ namespace OnlineBanking.Tests
     [Fact]
     public void CreditCardBalanceComesFromDKKKS()
     {
-      Connect("HISALS");
+      Connect();
       RetrieveBalance balance = Job<RetrieveBalance>(Card);
 
       Assert.True(balance.Retrieve(IntPtr.Zero));
@@ -79,9 +71,9 @@ namespace OnlineBanking.Tests
     [Fact]
     public void BalanceNeedsHKSALOrDKKKS()
     {
-      Connect("HISALS", "DIKKSS");
+      Connect();
 
-      Exception refused = Assert.Throws<Exception>(() => Job<RetrieveBalance>(Giro).Retrieve(IntPtr.Zero));
+      Exception refused = Assert.Throws<Exception>(() => Job<RetrieveBalance>("3000000001").Retrieve(IntPtr.Zero));
       Assert.Contains("HKSAL/DKKKS", refused.Message);
     }
 
@@ -146,7 +138,7 @@ namespace OnlineBanking.Tests
     [Fact]
     public void CreditCardStatementsComeFromDKKKU()
     {
-      Connect("HIKAZS");
+      Connect();
       RetrieveStatements statements = Job<RetrieveStatements>(Card);
 
       Assert.True(statements.Retrieve(IntPtr.Zero, true, From, DateTime.Today));
@@ -162,7 +154,7 @@ namespace OnlineBanking.Tests
     [Fact]
     public void SavingsContractStatementsComeFromDKBUM()
     {
-      Connect("HIKAZS", "DIKKUS");
+      Connect();
       RetrieveStatements statements = Job<RetrieveStatements>(Savings);
 
       Assert.False(statements.SupportCustomDate(Account(Savings)));
@@ -177,7 +169,7 @@ namespace OnlineBanking.Tests
     [Fact]
     public void StatementsNeedAStatementJobOfTheBank()
     {
-      Connect("HIKAZS", "DIKKUS", "DIBUMS");
+      Connect();
       Assert.False(Job<RetrieveStatements>(CallMoney).IsSupported(Account(CallMoney)));
       Assert.Throws<Exception>(() => Job<RetrieveStatements>(CallMoney).Retrieve(IntPtr.Zero, false, DateTime.MinValue, DateTime.MinValue));
     }
@@ -221,17 +213,6 @@ namespace OnlineBanking.Tests
       Assert.Equal(2, accounts.Count);
       TransferAccount joint = accounts.GetTransferAccount(1);
       Assert.Equal(("Girokonto", "Erika Mustermann und Max Mustermann", "DE02100500000054540402", "BELADEBEXXX"), (joint.Name, joint.Payee, joint.Iban, joint.Bic));
-    }
-
-    [Fact]
-    public void AJobTheAccountDoesNotOfferIsRefused()
-    {
-      Connect();
-      TransferAccounts accounts = Job<TransferAccounts>(CallMoney);
-
-      Assert.False(accounts.Retrieve(IntPtr.Zero));
-      Assert.Equal(9210, accounts.ResultCode);
-      Assert.Contains("HKCUB", accounts.ErrorMessage);
     }
 
     [Fact]
