@@ -233,6 +233,8 @@ namespace Lannetra.Components.OnlineBanking
                     if (response.IncludingPendingTrans_Bal.AmountValue == null) break;
 
                     this.NonBookedBalanceAmount = response.IncludingPendingTrans_Bal.AmountValue.Value;
+                    if (response.IncludingPendingTrans_Bal.DebitCreditFlag == "D")
+                        this.NonBookedBalanceAmount = decimal.Negate(this.NonBookedBalanceAmount);
                     this.NonBookedBalanceCurrency = response.IncludingPendingTrans_Bal.AmountCurrency;
                     this.NonBookedBalanceDate = response.IncludingPendingTrans_Bal.Date.Value;
 

@@ -7,20 +7,20 @@ namespace DDBAC.Net.CardTerminal
 {
   public static class Manager
   {
-    /// <summary>The attached reader from Chipdrive.xml, or null when there is none.</summary>
-    internal static XElement LoadReader()
+    /// <summary>The reader from Chipdrive.xml, or null when there is none (or, with attachedOnly, when it is not attached).</summary>
+    internal static XElement LoadReader(bool attachedOnly = true)
     {
       string file = Path.Combine(BACConfig.DataDir, "Chipdrive.xml");
       if (!File.Exists(file))
         return null;
       XElement reader = XElement.Load(file);
-      return ((bool?)reader.Attribute("Attached") ?? true) ? reader : null;
+      return !attachedOnly || ((bool?)reader.Attribute("Attached") ?? true) ? reader : null;
     }
 
     public static Chipdrive GetDefaultChipdrive()
     {
-      XElement reader = LoadReader();
-      BACConfig.Trace(reader == null ? "Chipdrive: no reader attached" : "Chipdrive: reader " + (string)reader.Attribute("Name"));
+      XElement reader = LoadReader(false);
+      BACConfig.Trace(reader == null ? "Chipdrive: no reader" : "Chipdrive: reader " + (string)reader.Attribute("Name"));
       return reader == null ? null : new Chipdrive(reader);
     }
   }
@@ -76,7 +76,7 @@ namespace DDBAC.Net.CardTerminal
     {
       reader = Manager.LoadReader();
       if (reader == null)
-        throw new BACException("Kein Chipkartenleser gefunden.");
+        throw new BACException("Der Chipkartenleser ist nicht angeschlossen.");
       BACConfig.Trace("Chipdrive: terminal opened, card " + (IsCardPresent() ? "present" : "absent"));
     }
 

@@ -514,9 +514,15 @@ namespace DDBAC.Net
         () => this["SecurityFunction"] = Next(GetSecurityFunctions().Select(f => f.Id), DefaultSecurityFunction));
     }
 
-    /// <summary>The new-contact wizard: its pages with the values the contact holds, the PIN from QueryPIN, then synchronisation.</summary>
+    /// <summary>The new-contact wizard: its pages with the values the contact holds (or Wizard.xml gives), the PIN from QueryPIN (or Wizard.xml), then synchronisation.</summary>
     public BACDialogResults NewWizard(IntPtr parent)
     {
+      // What a user would type into the wizard: Wizard.xml in the data folder, when it is there.
+      string typedFile = Path.Combine(BACConfig.DataDir, "Wizard.xml");
+      XElement typed = File.Exists(typedFile) ? XElement.Load(typedFile) : new XElement("Wizard");
+      foreach (string key in new[] { "Name", "BankCode", "UserID", "CustomerID" })
+        if (string.IsNullOrEmpty(this[key]) && typed.Attribute(key) != null)
+          this[key] = (string)typed.Attribute(key);
       BACDialogs.ShowPage("EnterBlz", this);
       if (string.IsNullOrEmpty(BankCode) || BACBankInfo.FindByBlz(BankCode) == null)
         return BACDialogResults.BankUndefined;
@@ -524,7 +530,8 @@ namespace DDBAC.Net
         BACDialogs.ShowPage(page, this);
       if (BACBanking.DialogDataProvider != null)
         BACBanking.DialogDataProvider.QueryPIN(parent, this);
-      IBACSecurity security = pin == null || pin.Length == 0 ? null : Authenticate(pin);
+      BACSecureString wizardPin = (pin == null || pin.Length == 0) && typed.Attribute("Pin") != null ? new BACSecureString((string)typed.Attribute("Pin")) : pin;
+      IBACSecurity security = wizardPin == null || wizardPin.Length == 0 ? null : Authenticate(wizardPin);
       if (security == null)
         return BACDialogResults.DialogResultCancel;
       BACDialogs.ShowPage("Synchronize", this);

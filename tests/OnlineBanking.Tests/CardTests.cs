@@ -5,9 +5,10 @@ namespace OnlineBanking.Tests
 {
   public class CardTests
   {
-    static void WriteChipdrive(TestBank bank, bool withCard = true)
+    static void WriteChipdrive(TestBank bank, bool withCard = true, bool attached = true)
     {
       XElement reader = XElement.Load(Path.Combine(AppContext.BaseDirectory, "Data", "Chipdrive.xml"));
+      reader.SetAttributeValue("Attached", attached);
       if (!withCard)
         reader.Elements().Remove();
       reader.Save(Path.Combine(bank.Dir, "Chipdrive.xml"));
@@ -40,6 +41,20 @@ namespace OnlineBanking.Tests
       Assert.False(none.HasChipcardReader);
       Assert.True(empty.HasChipcardReader && empty.ChipcardTerminalAttached);
       Assert.False(empty.ChipcardInserted);
+    }
+
+    [Fact]
+    public void ReaderNotAttachedIsThereButItsTerminalDoesNotOpen()
+    {
+      using TestBank bank = new TestBank(null);
+      WriteChipdrive(bank, attached: false);
+      CardTerminal terminal = new CardTerminal();
+
+      terminal.InitializeReader();
+
+      Assert.True(terminal.HasChipcardReader);
+      Assert.False(terminal.ChipcardTerminalAttached || terminal.ChipcardInserted);
+      Assert.ThrowsAny<Exception>(() => new MoneyCard().Read());
     }
 
     [Fact]

@@ -119,6 +119,21 @@ namespace OnlineBanking.Tests
     }
 
     [Fact]
+    public void ContactWizardTakesWhatTheUserTypesFromWizardXml()
+    {
+      using TestBank bank = new TestBank();
+      string typed = Path.Combine(bank.Dir, "Wizard.xml");
+      File.WriteAllText(typed, "<Wizard Name=\"Max\" BankCode=\"12030000\" UserID=\"max\" Pin=\"99999\"/>");
+      Assert.Null(bank.Banking.ShowContactWizard(IntPtr.Zero));
+
+      File.WriteAllText(typed, "<Wizard Name=\"Max\" BankCode=\"12030000\" UserID=\"max\" Pin=\"12345\"/>");
+      Contact contact = bank.Banking.ShowContactWizard(IntPtr.Zero);
+
+      Assert.Equal(("Max", 2, false), (contact.Name, contact.Accounts.Count, contact.NeedSynchronization));
+      Assert.Same(contact, Assert.Single(Enumerable.Range(0, bank.Contacts.Count).Select(bank.Contacts.GetContact)));
+    }
+
+    [Fact]
     public void WizardWithoutBankOrPinCreatesNothing()
     {
       using TestBank bank = new TestBank();

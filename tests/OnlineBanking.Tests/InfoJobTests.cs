@@ -59,6 +59,18 @@ namespace OnlineBanking.Tests
     }
 
     [Fact]
+    public void OverdrawnBalanceIsNegativeAlsoWithPendingBookings()
+    {
+      string file = Path.Combine(bank.Dir, TestBank.BankCode + ".bank.xml");
+      File.WriteAllText(file, File.ReadAllText(file).Replace("Balance=\"1000.00\"", "Balance=\"-3000.00\""));
+      Connect();
+      RetrieveBalance balance = Job<RetrieveBalance>(Giro);
+
+      Assert.True(balance.Retrieve(IntPtr.Zero));
+      Assert.Equal((-1332.10m, -1352.09m), (balance.BalanceAmount, balance.NonBookedBalanceAmount));
+    }
+
+    [Fact]
     public void CreditCardBalanceComesFromDKKKS()
     {
       Connect();
