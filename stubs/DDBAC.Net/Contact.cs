@@ -530,8 +530,8 @@ namespace DDBAC.Net
         BACDialogs.ShowPage(page, this);
       if (BACBanking.DialogDataProvider != null)
         BACBanking.DialogDataProvider.QueryPIN(parent, this);
-      BACSecureString wizardPin = (pin == null || pin.Length == 0) && typed.Attribute("Pin") != null ? new BACSecureString((string)typed.Attribute("Pin")) : pin;
-      IBACSecurity security = wizardPin == null || wizardPin.Length == 0 ? null : Authenticate(wizardPin);
+      BACSecureString wizardPin = pin != null && pin.Length > 0 ? pin : new BACSecureString((string)typed.Attribute("Pin"));
+      IBACSecurity security = wizardPin.Length == 0 ? null : Authenticate(wizardPin);
       if (security == null)
         return BACDialogResults.DialogResultCancel;
       BACDialogs.ShowPage("Synchronize", this);
