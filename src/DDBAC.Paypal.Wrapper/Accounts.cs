@@ -160,7 +160,7 @@ namespace Lannetra.Components.OnlineBanking
                     if (!isDigit || i == number.Length - 1)
                     {
                         int alignment = 1;
-                        if (i == 0)
+                        if (i - currentNumber.Length <= 0)
                         {
                             alignment = 0;
                         }

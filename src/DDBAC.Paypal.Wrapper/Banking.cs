@@ -73,6 +73,10 @@ namespace Lannetra.Components.OnlineBanking
 
         public Contact ShowContactWizard(System.IntPtr parentWindow)
         {
+            if (contacts == null)
+            {
+                GetContacts(string.Empty);
+            }
             ExternalMode = true;
             Contact newContact = new Contact();
             BACDialogResults result = newContact.BacContact.NewWizard(parentWindow);

@@ -29,7 +29,7 @@ namespace Lannetra.Components.OnlineBanking
             set
             {
                 CheckIndex(index);
-                baseObjects.Insert(index, value);
+                baseObjects[index] = value;
             }
         }
 

@@ -31,7 +31,7 @@ namespace Lannetra.Components.OnlineBanking
             }
             set
             {
-                this.GetBaseObjects.Insert(index, value);
+                this.GetBaseObjects[index] = value;
             }
         }
 

@@ -16,7 +16,7 @@ namespace Lannetra.Components.OnlineBanking
     public SecurityFunction this[int index]
     {
       get { return ((SecurityFunction)GetBaseObjects[index]); }
-      set { GetBaseObjects.Insert(index, value); }
+      set { GetBaseObjects[index] = value; }
     }
 
     public void Add(SecurityFunction securityFunction)

@@ -95,6 +95,12 @@ namespace OnlineBanking.Tests
       contact.Authenticate("12345");
       Assert.True(contact.Synchronize(IntPtr.Zero));
       Assert.False(contact.NeedSynchronization);
+
+      Contact keyFile = new Contact { Name = "Max", ConnectionBankcode = "37040044" };
+      keyFile.Parameters = bank.Banking.FindByBankcode("37040044").GetParameters(SecurityMediaType.KeyFileConnection);
+      keyFile.Parameters.GetParameter("UserID").Value = "max";
+      Assert.True(keyFile.SaveDefaultContact(SecurityMediaType.KeyFileConnection));
+      Assert.Equal(SecurityMediaType.KeyFileConnection, keyFile.SecurityType);
     }
 
     [Fact]
@@ -131,6 +137,7 @@ namespace OnlineBanking.Tests
 
       Assert.Equal(("Max", 2, false), (contact.Name, contact.Accounts.Count, contact.NeedSynchronization));
       Assert.Same(contact, Assert.Single(Enumerable.Range(0, bank.Contacts.Count).Select(bank.Contacts.GetContact)));
+      Assert.Equal(2, new Banking { DataDirectory = bank.Dir }.ShowContactWizard(IntPtr.Zero).Accounts.Count);
     }
 
     [Fact]
@@ -183,6 +190,7 @@ namespace OnlineBanking.Tests
 
       Assert.Equal("Girokonto", accounts.FindAccount("1234567890", "", "EUR", false).Name);
       Assert.Equal("Girokonto", accounts.FindAccount("12 3456 7890", "", "EUR", false).Name);
+      Assert.Null(accounts.FindAccount("3456-7890", "", "EUR", false));
       Assert.Equal("Depot", accounts.FindAccount("98765", "", "EUR", true).Name);
       Assert.Null(accounts.FindAccount("1234567890", "", "USD", false));
       Assert.Equal("Depot", accounts.FindAccount("DE50120300009876543210").Name);
@@ -201,6 +209,12 @@ namespace OnlineBanking.Tests
       Assert.True(push.IsSelectedSecurity);
       Assert.Equal("946", contact.DefaultSecurityFunction);
       Assert.Equal(("Tablet", true), (contact.TanMedien.GetTanMedium(1).Name, contact.TanMedien.GetTanMedium(1).IsActive));
+
+      // The collections' indexers replace the item at the index.
+      int types = contact.SupportedTypes.Count;
+      (contact.SecurityFunctions[0], contact.TanMedien[0], contact.Accounts[0], contact.SupportedTypes[0]) = (push, contact.TanMedien[1], contact.Accounts[1], "HIXYZS");
+      Assert.Equal((2, 2, 2, types), (contact.SecurityFunctions.Count, contact.TanMedien.Count, contact.Accounts.Count, contact.SupportedTypes.Count));
+      Assert.Same(push, contact.SecurityFunctions.GetSecurityFunction(0));
     }
 
     [Fact]

@@ -9,12 +9,14 @@ namespace Lannetra.Components.OnlineBanking
     public class Connection : IConnection
     {
         internal BAConnection BAConnection { get; private set; }
+        private string simulationFile;
 
         public bool Connect(Contact contact, string pin, IntPtr parentWindow)
         {
             if (contact != null)
             {
                 BAConnection = new BAConnection(contact.BaContact, pin);
+                BAConnection.SimulationFile = simulationFile;
                 BAConnection.Connect(parentWindow);
                 return IsConnected();
             }
@@ -24,12 +26,12 @@ namespace Lannetra.Components.OnlineBanking
 
         public bool IsConnected()
         {
-            return BAConnection.IsConnected();
+            return BAConnection != null && BAConnection.IsConnected();
         }
 
         public bool Disconnect()
         {
-            return BAConnection.Disconnect();
+            return BAConnection != null && BAConnection.Disconnect();
         }
 
         public string BankNotices
@@ -44,11 +46,11 @@ namespace Lannetra.Components.OnlineBanking
         {
             get
             {
-                return BAConnection.SimulationFile;
+                return simulationFile;
             }
             set
             {
-                BAConnection.SimulationFile = value;
+                simulationFile = value;
             }
         }
     }

@@ -49,6 +49,7 @@ namespace Lannetra.Components.OnlineBanking
 			converter.AccountcodeFromIBANCompleted += converter_AccountcodeFromIBANCompleted;
 			converter.RetrieveAccountNumberAndBankCode(iban);
 			ConverterThread();
+			converter.AccountcodeFromIBANCompleted -= converter_AccountcodeFromIBANCompleted;
 			return response;
 		}
 
@@ -63,6 +64,7 @@ namespace Lannetra.Components.OnlineBanking
 			converter.BICFromBankcodeCompleted += converter_BICFromBankcodeCompleted;
 			converter.RetrieveBICForBankCode(bankcode);
 			ConverterThread();
+			converter.BICFromBankcodeCompleted -= converter_BICFromBankcodeCompleted;
 			return response;
 		}
 
@@ -77,6 +79,7 @@ namespace Lannetra.Components.OnlineBanking
 			converter.BICFromIBANCompleted += converter_BICFromIBANCompleted;
 			converter.RetrieveBICForIBAN(iban);
 			ConverterThread();
+			converter.BICFromIBANCompleted -= converter_BICFromIBANCompleted;
 			return response;
 		}
 
@@ -93,6 +96,7 @@ namespace Lannetra.Components.OnlineBanking
 			converter.IBANBICFromAccountcodeCompleted += converter_IBANBICFromAccountcodeCompleted;
 			converter.RetrieveIbanAndBic(bankcode, accountnumber, checkSumMethod);
 			ConverterThread();
+			converter.IBANBICFromAccountcodeCompleted -= converter_IBANBICFromAccountcodeCompleted;
 			return response;
 		}
 
@@ -178,7 +182,8 @@ namespace Lannetra.Components.OnlineBanking
 		{
 			Thread conThread = new Thread(converter.ConvertIBAN);
 			conThread.Start();
-			conThread.Join(TimeSpan.FromMilliseconds(MaxRunningTime_in_ms));
+			if (!conThread.Join(TimeSpan.FromMilliseconds(MaxRunningTime_in_ms)))
+				response.Status = IbanConverterStatus.IbanConverterStatus_Unspecified;
 		}
 	}
 }

@@ -27,7 +27,7 @@ namespace Lannetra.Components.OnlineBanking
                     throw new ArgumentOutOfRangeException("index", index, "index must be in interval [0," + Count.ToString() + "]");
                 }
 
-                types.Insert(index, value);
+                types[index] = value;
             }
         }
 

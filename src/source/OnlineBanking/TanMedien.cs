@@ -20,7 +20,7 @@ namespace Lannetra.Components.OnlineBanking
             }
             set
             {
-                GetBaseObjects.Insert(index, value);
+                GetBaseObjects[index] = value;
             }
         }
 

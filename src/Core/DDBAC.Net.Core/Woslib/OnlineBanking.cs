@@ -343,7 +343,7 @@ namespace Lannetra.Components.OnlineBanking
     internal IBACSecurity Connect(string pin, IntPtr parentWindow)
     {
       IBACSecurity security = null;
-      if (pin.Length == 0)
+      if (string.IsNullOrEmpty(pin))
       {
         security = BacContact.AuthenticateUI(parentWindow);
       }
@@ -356,7 +356,7 @@ namespace Lannetra.Components.OnlineBanking
 
     public bool Authenticate(string pin)
     {
-      var security = BacContact.Authenticate(new BACSecureString(pin));
+      using var security = BacContact.Authenticate(new BACSecureString(pin));
       if (security != null)
         return true;
       return false;
@@ -378,7 +378,7 @@ namespace Lannetra.Components.OnlineBanking
     {
       StoreParameter();
 
-      var security = Connect(pin, parentWindow);
+      using var security = Connect(pin, parentWindow);
       if (security != null)
       {
         var sync = BacContact.Synchronize(security);
@@ -395,6 +395,8 @@ namespace Lannetra.Components.OnlineBanking
     private string StoreParameter()
     {
       var storeMediaTypeDetailID = string.Empty;
+      if (this.Parameters == null)
+        return storeMediaTypeDetailID;
       // store parameters to ddbac contact, needed before synchronization
       foreach (Parameter param in this.Parameters)
       {
@@ -454,6 +456,7 @@ namespace Lannetra.Components.OnlineBanking
 
     internal bool StoreDefaults(SecurityMediaType type)
     {
+      SecurityType = type;
       var storeMediaTypeDetailID = StoreParameter();
       if (SecurityType == SecurityMediaType.ChipCardConnection || SecurityType == SecurityMediaType.KeyFileConnection)
       {
@@ -572,7 +575,7 @@ namespace Lannetra.Components.OnlineBanking
 
     public bool ChangePassphrase(IntPtr parentWindow, string pin, string newPin)
     {
-      var security = Contact.Connect(pin, parentWindow);
+      using var security = Contact.Connect(pin, parentWindow);
       if (security != null)
       {
         security.ChangePassphrase(parentWindow, new BACSecureString(newPin));
@@ -614,8 +617,15 @@ namespace Lannetra.Components.OnlineBanking
     public bool ChangeTanMethod(IntPtr parentWindow)
     {
       Banking.BankingInstance.ExternalMode = true;
-      BACDialogResults ret = Contact.BacContact.ChangeTANMethod(parentWindow);
-      Banking.BankingInstance.ExternalMode = false;
+      BACDialogResults ret;
+      try
+      {
+        ret = Contact.BacContact.ChangeTANMethod(parentWindow);
+      }
+      finally
+      {
+        Banking.BankingInstance.ExternalMode = false;
+      }
       return ret == BACDialogResults.DialogResultOK;
     }
 
