@@ -36,7 +36,7 @@ namespace Lannetra.Components.OnlineBanking
             order.OrderID = OrderId;
             order.SEPAPainMsg_Supported.New.SEPADescriptor = SEPADescriptor;
 
-            StoreResult("Wartezeit bei der Bank beträgt minimal " + inquiryBasisRetryTimeSpan.Seconds.ToString() + " Sekunden.");
+            StoreResult("Wartezeit bei der Bank beträgt minimal " + inquiryBasisRetryTimeSpan.TotalSeconds.ToString() + " Sekunden.");
 
             int repetitions = 0;
             int maxWaitingTime = inquiryBasisRetryWaitTime > 25 ? inquiryBasisRetryWaitTime : 25;
@@ -46,9 +46,9 @@ namespace Lannetra.Components.OnlineBanking
             while (repetitions < maxWaitingTime && transactionState == ETransactionState.TransactionPending)
             {
                 repetitions += waitingTime;
-                System.TimeSpan sleepingTimeSpan = new System.TimeSpan(0, 0, repetitions);
+                System.TimeSpan sleepingTimeSpan = new System.TimeSpan(0, 0, waitingTime);
 
-                StoreResult("Status nach " + sleepingTimeSpan.Seconds.ToString() + " Sekunden:");
+                StoreResult("Status nach " + repetitions.ToString() + " Sekunden:");
 
                 Thread.Sleep(sleepingTimeSpan);
 

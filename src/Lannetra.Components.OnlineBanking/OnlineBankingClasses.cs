@@ -220,6 +220,7 @@ namespace Lannetra.Components.OnlineBanking
                 {
                     if (!this.VerifyInstantPaymentStatus((InstantSingRemitt)job, parentWindow))
                     {
+                        accepted = false;
                         break;
                     }
                 }
@@ -551,17 +552,17 @@ namespace Lannetra.Components.OnlineBanking
                     {
                         parameter = new StandingOrderParameter();
                         parameter.MonthDaysAvailable = modifySepaStandingOrder.Param.Month_Days_Available;
-                        parameter.MinimumLeadTime = modifySepaStandingOrder.Param.Min_LeadTime.Value;
-                        parameter.MaximumLeadTime = modifySepaStandingOrder.Param.Max_LeadTime.Value;
+                        parameter.MinimumLeadTime = modifySepaStandingOrder.Param.Min_LeadTime.GetValueOrDefault();
+                        parameter.MaximumLeadTime = modifySepaStandingOrder.Param.Max_LeadTime.GetValueOrDefault();
                         parameter.MonthPeriodsAvailable = modifySepaStandingOrder.Param.PeriodLen_InMonths;
-                        parameter.AmountModifiable = modifySepaStandingOrder.Param.Amt_Modifiable.Value;
-                        parameter.ExecutionDayModifiable = modifySepaStandingOrder.Param.ExecDay_Modifiable.Value;
-                        parameter.FirstScheduledDateModifiable = modifySepaStandingOrder.Param.First_ScheduledDate_Mod.Value;
-                        parameter.LastScheduledDateModifiable = modifySepaStandingOrder.Param.LastScheduledDate_Modif.Value;
-                        parameter.PayeeAcctModifiable = modifySepaStandingOrder.Param.PayeeAcct_Modifiable.Value;
-                        parameter.PayeeNameModifiable = modifySepaStandingOrder.Param.PayeeName_Modifiable.Value;
-                        parameter.PurposeModifiable = modifySepaStandingOrder.Param.PaymtPurpose_Modifiable.Value;
-                        parameter.MonthPeriodModifiable = modifySepaStandingOrder.Param.PeriodLen_Modifiable.Value;
+                        parameter.AmountModifiable = modifySepaStandingOrder.Param.Amt_Modifiable.GetValueOrDefault();
+                        parameter.ExecutionDayModifiable = modifySepaStandingOrder.Param.ExecDay_Modifiable.GetValueOrDefault();
+                        parameter.FirstScheduledDateModifiable = modifySepaStandingOrder.Param.First_ScheduledDate_Mod.GetValueOrDefault();
+                        parameter.LastScheduledDateModifiable = modifySepaStandingOrder.Param.LastScheduledDate_Modif.GetValueOrDefault();
+                        parameter.PayeeAcctModifiable = modifySepaStandingOrder.Param.PayeeAcct_Modifiable.GetValueOrDefault();
+                        parameter.PayeeNameModifiable = modifySepaStandingOrder.Param.PayeeName_Modifiable.GetValueOrDefault();
+                        parameter.PurposeModifiable = modifySepaStandingOrder.Param.PaymtPurpose_Modifiable.GetValueOrDefault();
+                        parameter.MonthPeriodModifiable = modifySepaStandingOrder.Param.PeriodLen_Modifiable.GetValueOrDefault();
                     }
                 }
             }
@@ -577,8 +578,8 @@ namespace Lannetra.Components.OnlineBanking
                     {
                         parameter = new StandingOrderParameter();
                         parameter.MonthDaysAvailable = setupSepaStandingOrder.Param.Month_Days_Available;
-                        parameter.MinimumLeadTime = setupSepaStandingOrder.Param.Min_LeadTime.Value;
-                        parameter.MaximumLeadTime = setupSepaStandingOrder.Param.Max_LeadTime.Value;
+                        parameter.MinimumLeadTime = setupSepaStandingOrder.Param.Min_LeadTime.GetValueOrDefault();
+                        parameter.MaximumLeadTime = setupSepaStandingOrder.Param.Max_LeadTime.GetValueOrDefault();
                         parameter.MonthPeriodsAvailable = setupSepaStandingOrder.Param.PeriodLen_InMonths;
                         parameter.AmountModifiable = true;
                         parameter.ExecutionDayModifiable = true;
@@ -696,7 +697,7 @@ namespace Lannetra.Components.OnlineBanking
                 }
                 else
                 {
-                    standingOrder.OrderId = string.Empty;
+                    standingOrder.OrderId = job.OrderID;
                 }
                 standingOrder.Descriptor = job.SEPADescriptor;
             }
@@ -839,6 +840,10 @@ namespace Lannetra.Components.OnlineBanking
                 if (this.SupportsHKUMB(this.Account))
                 {
                     job = this.FillHKUMBOrder(order);
+                }
+                else
+                {
+                    throw new Exception("Der Geschäftsvorfall Umbuchung (HKUMB) wird nicht unterstützt.");
                 }
 
                 job.InsertOrderingAccount(this.Account.BacAccount);

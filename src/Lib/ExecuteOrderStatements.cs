@@ -434,6 +434,7 @@ namespace Lannetra.Components.OnlineBanking
             }
 
             Statements.Clear();
+            NonBookedStatements.Clear();
 
             int count = retrieveStatements.GetCountOrders(Account);
             for (int idx = 0; idx < count; ++idx ) { 
@@ -541,7 +542,7 @@ namespace Lannetra.Components.OnlineBanking
                 if (nonBooked) {
                     TimeSpan diff = statement.ValidityDate.Subtract(statement.EntryDate);
                     if (Math.Abs(diff.Days) > 180) {
-                        statement.EntryDate = new DateTime(statement.ValidityDate.Year, statement.EntryDate.Month, statement.EntryDate.Day);
+                        statement.EntryDate = statement.EntryDate.AddYears(statement.ValidityDate.Year - statement.EntryDate.Year);
                     }
                 }
             }
@@ -662,6 +663,8 @@ namespace Lannetra.Components.OnlineBanking
             if (dateRange)
             {
                 StatementTransaction.StartDate = fromDate;
+                if (toDate < DateTime.Today)
+                    StatementTransaction.EndDate = toDate;
             }
 
             order = StatementTransaction;

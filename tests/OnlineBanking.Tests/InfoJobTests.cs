@@ -61,8 +61,7 @@ namespace OnlineBanking.Tests
     [Fact]
     public void OverdrawnBalanceIsNegativeAlsoWithPendingBookings()
     {
-      string file = Path.Combine(bank.Dir, TestBank.BankCode + ".bank.xml");
-      File.WriteAllText(file, File.ReadAllText(file).Replace("Balance=\"1000.00\"", "Balance=\"-3000.00\""));
+      bank.ChangeBank("Balance=\"1000.00\"", "Balance=\"-3000.00\"");
       Connect();
       RetrieveBalance balance = Job<RetrieveBalance>(Giro);
 
@@ -111,6 +110,8 @@ namespace OnlineBanking.Tests
       Statement pending = Assert.Single(List(statements.NonBookedStatements));
       Assert.Equal((-19.99m, "Buchhandlung"), (pending.Amount, pending.Payee));
       Assert.Single(Directory.GetFiles(bank.Dir, "DE45120300001234567890_*_MT940.TXT"));
+      Assert.True(statements.Retrieve(IntPtr.Zero, false, DateTime.MinValue, DateTime.MinValue));
+      Assert.Single(List(statements.NonBookedStatements));
     }
 
     [Fact]
@@ -123,6 +124,15 @@ namespace OnlineBanking.Tests
 
       Assert.Equal((967.90m, From), (statements.OpeningBalanceAmount, statements.OpeningBalanceDate));
       Assert.Equal(new[] { 2500m, -800m }, List(statements.Statements).Select(s => s.Amount));
+
+      // A range that ends before today ends there, as MT940 and as camt.
+      foreach (bool camt in new[] { false, true })
+      {
+        RetrieveStatements november = Job<RetrieveStatements>(Giro);
+        november.PreferCamt = camt;
+        Assert.True(november.Retrieve(IntPtr.Zero, true, From, new DateTime(2026, 11, 30)));
+        Assert.Equal(new[] { 2500m }, List(november.Statements).Select(s => s.Amount));
+      }
     }
 
     [Fact]
@@ -164,6 +174,18 @@ namespace OnlineBanking.Tests
     }
 
     [Fact]
+    public void CreditCardLineWithoutBookedAmountKeepsTheRateOne()
+    {
+      bank.ChangeBank("<Booking Date=\"2026-12-08\"", "<Booking Date=\"2026-12-02\" Amount=\"0.00\" Name=\"Gutschein\" OriginalAmount=\"-5.00\" OriginalCurrency=\"USD\"/><Booking Date=\"2026-12-08\"");
+      Connect();
+      RetrieveStatements statements = Job<RetrieveStatements>(Card);
+
+      Assert.True(statements.Retrieve(IntPtr.Zero, true, From, DateTime.Today));
+      Statement voucher = List(statements.Statements)[2];
+      Assert.Equal((0m, 5m, 1m), (voucher.Amount, voucher.OriginalAmount, voucher.Rate));
+    }
+
+    [Fact]
     public void SavingsContractStatementsComeFromDKBUM()
     {
       Connect();
@@ -176,6 +198,17 @@ namespace OnlineBanking.Tests
       Assert.Equal((2075m, 2175m), (statements.OpeningBalanceAmount, statements.ClosingBalanceAmount));
       Statement rate = Assert.Single(List(statements.Statements));
       Assert.Equal((100m, new DateTime(2026, 11, 30), "Sparrate"), (rate.Amount, rate.EntryDate, rate.Memo));
+    }
+
+    [Fact]
+    public void SavingsContractOpeningBalanceKeepsItsDebitSign()
+    {
+      bank.ChangeBank("Balance=\"2000.00\"", "Balance=\"-2000.00\"");
+      Connect();
+      RetrieveStatements statements = Job<RetrieveStatements>(Savings);
+
+      Assert.True(statements.Retrieve(IntPtr.Zero, true, From, DateTime.Today));
+      Assert.Equal((-1925m, -1825m), (statements.OpeningBalanceAmount, statements.ClosingBalanceAmount));
     }
 
     [Fact]
@@ -285,6 +318,8 @@ namespace OnlineBanking.Tests
     [Fact]
     public void StatementListsOnlyHoldTheStatementsAfterTheGivenOne()
     {
+      // The bank lists statement 11 without its year.
+      bank.ChangeBank("<Statement Year=\"2026\" Number=\"11\"", "<Statement Number=\"11\"");
       Connect();
       RetrieveElectronicStatementsList list = Job<RetrieveElectronicStatementsList>(Giro);
 
@@ -301,6 +336,9 @@ namespace OnlineBanking.Tests
     [Fact]
     public void CreditCardStatementsAreListedAfterADateAndRetrievedById()
     {
+      // The card also offers HKKAU, and its October statement comes without a receipt code.
+      bank.ChangeBank("Jobs=\"DKKKS;", "Jobs=\"HKKAU;DKKKS;");
+      bank.ChangeBank(" ReceiptCode=\"KK-2026-10\"", "");
       Connect();
       RetrieveElectronicStatementsList list = Job<RetrieveElectronicStatementsList>(Card);
 
@@ -316,6 +354,9 @@ namespace OnlineBanking.Tests
       Assert.True(retrieve.SendReceipt(IntPtr.Zero, statement));
       Assert.True(list.RetrieveByDateRange(IntPtr.Zero, new DateTime(2026, 10, 31)));
       Assert.Equal(1, list.ElectronicStatements.GetItem(0).ReceiptCodeState);
+      ElectronicStatement withoutCode = new ElectronicStatement { Id = "2026-10" };
+      Assert.True(retrieve.Retrieve(IntPtr.Zero, withoutCode));
+      Assert.False(withoutCode.HasReceiptCode());
     }
   }
 }

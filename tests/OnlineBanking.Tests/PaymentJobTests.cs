@@ -86,6 +86,13 @@ namespace OnlineBanking.Tests
       Assert.Contains("0010 Die Echtzeit-Überweisung wurde entgegengenommen.", instant.ResultMessages);
       Assert.Contains("Status: 7 Auftrag ausgeführt", instant.ResultMessages);
       Assert.Equal(901m, Balance(giro));
+
+      // The bank no longer answers the status query: the payment is not confirmed.
+      bank.ChangeBank("HKIPZ;HKIPS;", "HKIPZ;");
+      connection.Connect(connection.Contact, "12345", IntPtr.Zero);
+      SendRemittance unconfirmed = Remittance(TransactionType.InstantPayment, null, Pay("Erika Muster", Ing, 1m));
+      Assert.False(unconfirmed.Send(IntPtr.Zero));
+      Assert.False(unconfirmed.Orders.GetOrder(0).Accepted);
     }
 
     [Fact]
@@ -253,6 +260,13 @@ namespace OnlineBanking.Tests
       orders[1].State = OrderState.Deleted;
       Assert.True(SendStanding(orders[0], orders[1]).ResultCode < 9000);
       Assert.Equal(new[] { ("DA7", 800m), ("DA2", 25m) }, RetrieveStanding().Select(o => (o.OrderId, o.Amount)));
+
+      // Parameters the bank leaves out count as zero and not modifiable.
+      bank.ChangeBank(" Min_LeadTime=\"1\" Max_LeadTime=\"360\"", "");
+      bank.ChangeBank(" PayeeAcct_Modifiable=\"false\"", "");
+      Account plain = bank.NewContact().Accounts.FindAccount(Giro);
+      (setup, modify) = (parameters.GetParameter(plain, true), parameters.GetParameter(plain, false));
+      Assert.Equal((0, 0, 0, false), (setup.MinimumLeadTime, modify.MinimumLeadTime, modify.MaximumLeadTime, modify.PayeeAcctModifiable));
     }
 
     [Fact]

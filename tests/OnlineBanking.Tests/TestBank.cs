@@ -33,6 +33,13 @@ namespace OnlineBanking.Tests
       return contact;
     }
 
+    /// <summary>Changes the bank file, as the bank's data would change before a client's next dialog.</summary>
+    public void ChangeBank(string from, string to)
+    {
+      string file = Path.Combine(Dir, BankCode + ".bank.xml");
+      File.WriteAllText(file, File.ReadAllText(file).Replace(from, to));
+    }
+
     public Connection Connect(Contact contact, string pin = "12345")
     {
       Connection connection = new Connection();

@@ -86,6 +86,8 @@ namespace Lannetra.Components.OnlineBanking
         {
           if (dkbUM.getResponse.Anfangssaldo.Wert.HasValue)
             OpeningBalanceAmount = dkbUM.getResponse.Anfangssaldo.Wert.Value;
+          if (dkbUM.getResponse.Anfangssaldo.SollHabenKennzeichen == "D")
+            OpeningBalanceAmount = -OpeningBalanceAmount;
           OpeningBalanceCurrencyCode = dkbUM.getResponse.Anfangssaldo.Waehrung;
           if (!string.IsNullOrEmpty(dkbUM.getResponse.Anfangssaldo.Datum))
             OpeningBalanceDate = Utilities.ParseStringToDate(dkbUM.getResponse.Anfangssaldo.Datum);

@@ -202,6 +202,7 @@ namespace DDBAC.Net.FinTS
 
     public bool All_Acct { get; set; }
     public DateTime? StartDate { get; set; }
+    public DateTime? EndDate { get; set; }
 
     internal override string Code { get { return "HKKAZ"; } }
 
@@ -211,7 +212,7 @@ namespace DDBAC.Net.FinTS
       List<XElement> pending = Bookings.Of(account, false);
       Responses.Add(new Response
       {
-        BookedTrans = BACSwiftStatement.Parse(Bookings.Mt940(ExecutingAccount, account, from, DateTime.MaxValue, "1")),
+        BookedTrans = BACSwiftStatement.Parse(Bookings.Mt940(ExecutingAccount, account, from, EndDate ?? DateTime.MaxValue, "1")),
         NonbookedTrans = pending.Count == 0 ? null
           : BACSwiftInterimTransactionReport.Parse(BACSwiftInterimTransactionReport.Write(Bookings.Identification(ExecutingAccount), Bookings.Currency(account), pending))
       });
@@ -251,6 +252,7 @@ namespace DDBAC.Net.FinTS
     public BACList<Descriptor> CamtDescriptors { get; private set; }
     public bool All_Acct { get; set; }
     public DateTime? StartDate { get; set; }
+    public DateTime? EndDate { get; set; }
 
     internal override string Code { get { return "HKCAZ"; } }
 
@@ -262,9 +264,10 @@ namespace DDBAC.Net.FinTS
       if (!supported.Contains(descriptor))
         throw new BankRefusal(9010, "Das camt-Format " + descriptor + " wird nicht unterstützt.");
       DateTime from = Bookings.From(StartDate, (int?)segment.Attribute("AcctMvmtData_Cutoff"));
-      List<XElement> booked = Bookings.Of(account, true).Where(b => SimBank.Date(b, "Date") >= from).ToList();
+      DateTime to = EndDate ?? DateTime.MaxValue;
+      List<XElement> booked = Bookings.Of(account, true).Where(b => SimBank.Date(b, "Date") >= from && SimBank.Date(b, "Date") <= to).ToList();
       List<XElement> pending = Bookings.Of(account, false);
-      BACSwiftStatement statement = BACSwiftStatement.Parse(Bookings.Mt940(ExecutingAccount, account, from, DateTime.MaxValue, "1"));
+      BACSwiftStatement statement = BACSwiftStatement.Parse(Bookings.Mt940(ExecutingAccount, account, from, to, "1"));
       Responses.Add(new Response
       {
         BookedTrans = statement,

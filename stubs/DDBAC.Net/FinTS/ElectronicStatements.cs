@@ -307,7 +307,7 @@ namespace DDBAC.Net.FinTS
         Anfangssaldo = Bookings.Saldo(Bookings.Balance(account, Documents.Start(s)), currency, Documents.Start(s), "yyyy-MM-dd"),
         Abrechnungssaldo = Bookings.Saldo(Documents.Closing(account, s), currency, Documents.End(s), "yyyy-MM-dd"),
         Kreditkartenabrechnung = Convert.ToHexString(Documents.Pdf(ExecutingAccount, account, s)),
-        Quittungscode = (string)s.Attribute("ReceiptCode") ?? string.Empty
+        Quittungscode = (string)s.Attribute("ReceiptCode")
       });
     }
 

@@ -244,7 +244,7 @@ namespace DDBAC.Net.FinTS.SEPA
 
     public BACSepaMessage SEPAPainMessage { get; } = new BACSepaMessage();
     public BACStandingOrderDetails StandingOrder_Details { get; } = new BACStandingOrderDetails();
-    public string OrderID { internal get; set; }
+    public string OrderID { get; set; }
     public string SEPADescriptor { get { return SEPAPainMessage.Descriptor; } }
     internal override string Code { get { return "HKCDN"; } }
 

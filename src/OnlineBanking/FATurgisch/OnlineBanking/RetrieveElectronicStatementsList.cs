@@ -127,7 +127,7 @@ namespace Lannetra.Components.OnlineBanking
 			ElectronicStatements.Clear();
             if (this.SupportsDKKAU(this.Account))
             {
-                BACTransactionBase order = this.GetOrder();
+                BACTransactionBase order = this.GetOrder(true);
                 retValue = this.Execute(parentWindow, order);
                 if (retValue)
                     retValue = this.EvaluateDKKAUResult(order);
@@ -175,6 +175,7 @@ namespace Lannetra.Components.OnlineBanking
 			bool retValue = false;
 			if (!SupportsDirectRetrieval(Account)) throw new System.Exception("Der Geschäftsvorfall Liste der Kontoauszüge abholen, wird von Ihrer Bank nicht unterstützt.");
 			// Speicher sichern
+			ElectronicStatements.Clear();
 			ParentWindow = parentWindow;
 			this.Format = format;
 			if (Account.SupportedTypes.Exist("HKEKP"))
@@ -205,10 +206,10 @@ namespace Lannetra.Components.OnlineBanking
 		/// <summary>
 		/// Gets the AcctList order.
 		/// </summary>
-		private BACTransactionBase GetOrder()
+		private BACTransactionBase GetOrder(bool dkkau = false)
 		{
 			BACTransactionBase retValue = null;
-            if (SupportsHKKAU(Account))
+            if (!dkkau && SupportsHKKAU(Account))
             {
                 AcctStatementList order = new AcctStatementList(this.Account.BacAccount);
                 order.InsertOrderingAccount(this.Account.BacAccount);
@@ -241,7 +242,7 @@ namespace Lannetra.Components.OnlineBanking
 				}
 				if (response.AcctStatementNo != null)
 				{
-					if (StatementYear == response.Year.Value)
+					if (StatementYear == response.Year)
 					{
 						if (response.AcctStatementNo.Value <= StatementNumber)
 							continue;

@@ -154,6 +154,7 @@ namespace Lannetra.Components.OnlineBanking
 		public virtual bool Retrieve(nint parentWindow)
 		{
 			bool retValue = false;
+			HoldingEntries.Clear();
 			if (SupportsHKWPD(Account))
 			{
 				retValue = this.ExecuteHKWPD(parentWindow);
@@ -259,6 +260,7 @@ namespace Lannetra.Components.OnlineBanking
 					WaitHandle.WaitAll(handles);
 					retValue = this.Completed;
 				}
+				events[0].Dispose();
 			}
 			return retValue;
 		}
@@ -302,12 +304,12 @@ namespace Lannetra.Components.OnlineBanking
 				StoreResult("Nicht ausgeführt, keine Daten erwartet");
 				return;
 			}
-			if (batchTransaction.StatusSegment.GetMaxStatusSeverity() == BACMessageStatus.Error)
+			if (batchTransaction.StatusSegment?.GetMaxStatusSeverity() == BACMessageStatus.Error)
 			{
 				StoreError(batchTransaction.StatusSegment.GetStatusText());
 				return;
 			}
-			else if (batchTransaction.StatusSegment.GetMaxStatusSeverity() == BACMessageStatus.Warning)
+			else if (batchTransaction.StatusSegment?.GetMaxStatusSeverity() == BACMessageStatus.Warning)
 			{
 				StoreWarning(batchTransaction.StatusSegment.GetStatusText());
 			}

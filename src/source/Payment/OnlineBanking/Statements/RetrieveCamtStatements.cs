@@ -81,7 +81,11 @@ namespace Lannetra.Components.OnlineBanking
       ((AcctMvmtsSpecifiedPeriodCamt)order).All_Acct = false;
 
       if (dateRange)
+      {
         ((AcctMvmtsSpecifiedPeriodCamt)order).StartDate = fromDate;
+        if (toDate < DateTime.Today)
+          ((AcctMvmtsSpecifiedPeriodCamt)order).EndDate = toDate;
+      }
 
       this.order = order;
 

@@ -195,7 +195,7 @@ namespace Lannetra.Components.OnlineBanking
       statement.Rate = 1;
       if (aLine.Umrechnungskurs.HasValue)
         statement.Rate = aLine.Umrechnungskurs.Value;
-      else if (aLine.BuchungsbetragWert.HasValue)
+      else if (aLine.BuchungsbetragWert.HasValue && aLine.BuchungsbetragWert.Value != 0)
       {
         if (aLine.OriginalbetragWert.HasValue)
           statement.Rate = aLine.OriginalbetragWert.Value / aLine.BuchungsbetragWert.Value;

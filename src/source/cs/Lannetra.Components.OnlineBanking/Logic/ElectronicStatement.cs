@@ -134,7 +134,7 @@ namespace Lannetra.Components.OnlineBanking
         {
             if (!String.IsNullOrEmpty(ReceiptCode)) return true;
 
-            if (ReceiptCodeData != null && !String.IsNullOrEmpty(ReceiptCodeData.ToString())) return true;
+            if (ReceiptCodeData != null && ReceiptCodeData.Length > 0) return true;
 
             return false;
         }

@@ -98,7 +98,7 @@ namespace Lannetra.Components.OnlineBanking
 
             if (ReceiptRequired)
             {
-                if (!String.IsNullOrEmpty(aDKKKA.Quittungscode.ToString()))
+                if (!String.IsNullOrEmpty(aDKKKA.Quittungscode))
                 {
                     this.ElectronicStatement.ReceiptCode = aDKKKA.Quittungscode;
                 }

@@ -155,7 +155,7 @@ namespace Lannetra.Components.OnlineBanking
             {
                 receipt.ReferencingOrder = electronicStatement.ReceiptCode;
             }
-            else if (!String.IsNullOrEmpty(electronicStatement.ReceiptCodeData.ToString()))
+            else if (electronicStatement.HasReceiptCode())
             {
                 receipt.ReferencingOrderBin = electronicStatement.ReceiptCodeData;
             }
