@@ -25,7 +25,7 @@ namespace Lannetra.Components.OnlineBanking
 		/// <returns></returns>
 		public new HoldingEntry GetItem(int index)
 		{
-			return (HoldingEntry)(object)base.GetItem(index);
+			return (HoldingEntry)base.GetItem(index);
 		}
 	}
 }

@@ -84,7 +84,7 @@ namespace Lannetra.Components.OnlineBanking
 
         private IbanConverterResponse ConvertResponse(IBACIbanKonverterResponse response)
         {
-            IbanConverterResponse orgResponse = new IbanConverterResponse()
+            return new IbanConverterResponse()
             {
                 AccountNumber = response.AccountNumber,
                 BankCode = response.BankCode,
@@ -94,7 +94,6 @@ namespace Lannetra.Components.OnlineBanking
                 StatusMessage = response.StatusMessage,
                 Success = response.Success
             };
-            return orgResponse;
         }
 
         #endregion

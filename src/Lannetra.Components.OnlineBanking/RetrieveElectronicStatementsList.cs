@@ -213,14 +213,14 @@ namespace Lannetra.Components.OnlineBanking
             {
                 AcctStatementList order = new AcctStatementList(this.Account.BacAccount);
                 order.InsertOrderingAccount(this.Account.BacAccount);
-                retValue = (BACTransactionBase)order;
+                retValue = order;
             }
             else if (SupportsDKKAU(Account))
             {
                 DKKAU order = new DKKAU(this.Account.BacAccount);
                 order.InsertOrderingAccount(this.Account.BacAccount);
                 order.Kreditkartennummer = this.Account.BacAccount.AccountNumber;
-                retValue = (BACTransactionBase)order;
+                retValue = order;
             }
 			return retValue;
 		}
@@ -232,7 +232,7 @@ namespace Lannetra.Components.OnlineBanking
 		private bool EvaluateHKKAUResult(BACTransactionBase order)
 		{
 			// HKKAU_Response_Data
-			AcctStatementList parent = (AcctStatementList)(object)order;
+			AcctStatementList parent = (AcctStatementList)order;
 			foreach (AcctStatementList.Response response in parent)
 			{
 				if (response.Year != null)
@@ -275,7 +275,7 @@ namespace Lannetra.Components.OnlineBanking
 		private bool EvaluateDKKAUResult(BACTransactionBase order)
 		{
 			// DKKAU_Response_Data
-			DKKAU parent = (DKKAU)(object)order;
+			DKKAU parent = (DKKAU)order;
 			foreach (DKKAU.Response.__Abrechnungsinformation inf in
 				parent.getResponse.Abrechnungsinformation)
 			{

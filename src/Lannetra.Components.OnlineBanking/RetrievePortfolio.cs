@@ -205,7 +205,7 @@ namespace Lannetra.Components.OnlineBanking
 		private bool EvaluateHKWPDResult()
 		{
 			bool retValue = false;
-			PortfList parent = (PortfList)(object)order;
+			PortfList parent = (PortfList)order;
 			if (parent.getResponse != null)
 			{
 				BACSwiftStatementOfHoldings portfSecuritiesList = parent.getResponse.PortfSecurities_List;
@@ -256,8 +256,7 @@ namespace Lannetra.Components.OnlineBanking
 				events[0] = new ManualResetEvent(false);
 				ThreadPool.QueueUserWorkItem(new WaitCallback(ExcuteBatchJob), events);
 				{
-					WaitHandle[] handles = events;
-					WaitHandle.WaitAll(handles);
+					WaitHandle.WaitAll(events);
 					retValue = this.Completed;
 				}
 				events[0].Dispose();

@@ -25,7 +25,7 @@ namespace Lannetra.Components.OnlineBanking
 		/// <returns>The scheduled order.</returns>
 		public new ScheduledOrder GetOrder(int index)
 		{
-			return (ScheduledOrder)(object)base.GetOrder(index);
+			return (ScheduledOrder)base.GetOrder(index);
 		}
 	}
 }

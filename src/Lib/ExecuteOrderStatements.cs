@@ -726,9 +726,7 @@ namespace Lannetra.Components.OnlineBanking
                 string fileName = order.ExecutingAccount.IBAN + "_" + dateString + "_MT940.TXT";
                 string targetPath = System.IO.Path.Combine(storagePath, fileName);
 
-                byte[] b = statementTransaction.getResponse.BookedTrans.Save();
-
-                System.IO.File.WriteAllBytes(targetPath, b);
+                System.IO.File.WriteAllBytes(targetPath, statementTransaction.getResponse.BookedTrans.Save());
 
                 retval = true;
             }

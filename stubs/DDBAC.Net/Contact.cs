@@ -110,8 +110,7 @@ namespace DDBAC.Net
     {
       this.contact = contact;
       this.procedure = procedure;
-      BACTanMedium medium = contact.GetTanMediumList().TANMediumListe.FirstOrDefault(m => m.DisplayString == contact.TanMediumDescription);
-      TanMedium = medium;
+      TanMedium = contact.GetTanMediumList().TANMediumListe.FirstOrDefault(m => m.DisplayString == contact.TanMediumDescription);
       TwoStepProcedure = new BACTwoStepProcedure((string)procedure.Attribute("Name"));
     }
 

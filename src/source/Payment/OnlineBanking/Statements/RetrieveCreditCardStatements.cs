@@ -47,8 +47,7 @@ namespace Lannetra.Components.OnlineBanking
       if (pSegment == null)
         throw new Exception("Der Geschäftsvorfall Kreditkarte Umsatzabholung wird von Ihrer Bank nicht unterstützt.");
 
-      var param = new DKKKU.Parameter(pSegment);
-      Parameter = param;
+      Parameter = new DKKKU.Parameter(pSegment);
       return Parameter;
     }
 

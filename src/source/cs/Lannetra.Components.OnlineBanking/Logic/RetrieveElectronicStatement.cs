@@ -160,8 +160,7 @@ namespace Lannetra.Components.OnlineBanking
                 receipt.ReferencingOrderBin = electronicStatement.ReceiptCodeData;
             }
 
-            var result = Execute(parentWindow, receipt);
-            return result;
+            return Execute(parentWindow, receipt);
         }
     }
 }
