@@ -38,17 +38,17 @@ namespace Lannetra.Components.OnlineBanking
 
             StoreResult("Wartezeit bei der Bank beträgt minimal " + inquiryBasisRetryTimeSpan.TotalSeconds.ToString() + " Sekunden.");
 
-            int repetitions = 0;
+            int elapsedSeconds = 0;
             int maxWaitingTime = inquiryBasisRetryWaitTime > 25 ? inquiryBasisRetryWaitTime : 25;
             int waitingTime = 5;
             var transactionState = ETransactionState.TransactionPending;
 
-            while (repetitions < maxWaitingTime && transactionState == ETransactionState.TransactionPending)
+            while (elapsedSeconds < maxWaitingTime && transactionState == ETransactionState.TransactionPending)
             {
-                repetitions += waitingTime;
+                elapsedSeconds += waitingTime;
                 System.TimeSpan sleepingTimeSpan = new System.TimeSpan(0, 0, waitingTime);
 
-                StoreResult("Status nach " + repetitions.ToString() + " Sekunden:");
+                StoreResult("Status nach " + elapsedSeconds.ToString() + " Sekunden:");
 
                 Thread.Sleep(sleepingTimeSpan);
 
@@ -122,7 +122,7 @@ namespace Lannetra.Components.OnlineBanking
             return hasExecuted;
         }
 
-        internal int HasVerificationCode(DDBAC.Net.BACMessage bacMessage)
+        internal int GetVerificationCode(DDBAC.Net.BACMessage bacMessage)
         {
             int verificationStatusCode = 0;
             if (bacMessage.Transactions[0].StatusSegment.FindStatusCode(3045) != null)

@@ -316,8 +316,8 @@ namespace Lannetra.Components.OnlineBanking
       SecurityFunctions.Clear();
       foreach (BACSecurityFunction security in BacContact.GetSecurityFunctions())
       {
-        SecurityFunction df = new SecurityFunction(this, security);
-        SecurityFunctions.Add(df);
+        SecurityFunction securityFunction = new SecurityFunction(this, security);
+        SecurityFunctions.Add(securityFunction);
       }
       return true;
     }

@@ -152,7 +152,7 @@ namespace Lannetra.Components.OnlineBanking
         {
 
             bool accepted = false;
-            TimeSpan d = new TimeSpan(0, 0, 1);
+            TimeSpan pause = new TimeSpan(0, 0, 1);
             foreach (Order order in this.Orders)
             {
                 BACTransactionBase job = null;
@@ -229,7 +229,7 @@ namespace Lannetra.Components.OnlineBanking
                     
                 if (job.ExecutingAccount.Contact.SecurityMediaType != BACSecurityMediaTypes.chipTANAbWerk && job.ExecutingAccount.Contact.SecurityMediaType != BACSecurityMediaTypes.chipTANmitManuellerChipkartenlesung)
                 {
-                    System.Threading.Thread.Sleep(d);
+                    System.Threading.Thread.Sleep(pause);
                 }
             }
 
@@ -284,7 +284,7 @@ namespace Lannetra.Components.OnlineBanking
             InstantStatusQuery statusQuery = new InstantStatusQuery();
 
             statusQuery.SetContext(this.Connection, this.Account);
-            var codeAsInt = statusQuery.HasVerificationCode(this.bacMessage);
+            var codeAsInt = statusQuery.GetVerificationCode(this.bacMessage);
 
             if (codeAsInt == 0)
             {

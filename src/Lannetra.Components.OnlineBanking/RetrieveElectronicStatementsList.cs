@@ -307,7 +307,7 @@ namespace Lannetra.Components.OnlineBanking
 			AcctStatement parent = (AcctStatement)order;
 			if (parent.getResponse != null)
 			{
-				ElectronicStatementParameter e = retrieveHKEKAStatement.GetParameter(Account);
+				ElectronicStatementParameter parameter = retrieveHKEKAStatement.GetParameter(Account);
 				foreach (AcctStatement.Response response in parent)
 				{
 					// HKEKA_Response_Data
@@ -315,7 +315,7 @@ namespace Lannetra.Components.OnlineBanking
 					retrieveHKEKAStatement.ElectronicStatement = new ElectronicStatement();
 					ElectronicStatements.Add(retrieveHKEKAStatement.ElectronicStatement);
 					// 3
-					retValue = retrieveHKEKAStatement.StoreOrder(response, e.ReceiptRequired);
+					retValue = retrieveHKEKAStatement.StoreOrder(response, parameter.ReceiptRequired);
 				}
 			}
 			return retValue;
@@ -331,7 +331,7 @@ namespace Lannetra.Components.OnlineBanking
 			AcctStatementPDF parent = (AcctStatementPDF)order;
 			if (parent.getResponse != null)
 			{
-				ElectronicStatementParameter e = retrieveHKEKPStatement.GetParameter(Account);
+				ElectronicStatementParameter parameter = retrieveHKEKPStatement.GetParameter(Account);
 				foreach (AcctStatementPDF.Response response in parent)
 				{
 					// HKEKP_Response_Data
@@ -339,7 +339,7 @@ namespace Lannetra.Components.OnlineBanking
 					retrieveHKEKPStatement.ElectronicStatement = new ElectronicStatement();
 					ElectronicStatements.Add(retrieveHKEKPStatement.ElectronicStatement);
 					// 3
-					retValue = retrieveHKEKPStatement.StoreOrder(response, e.ReceiptRequired);
+					retValue = retrieveHKEKPStatement.StoreOrder(response, parameter.ReceiptRequired);
 				}
 			}
 			return retValue;

@@ -737,21 +737,21 @@ namespace Lannetra.Components.OnlineBanking
         internal override bool LoadFromFile(string mt940File)
         {
 
-            DDBAC.Net.Swift.BACSwiftStatement s2 = new DDBAC.Net.Swift.BACSwiftStatement();
-            s2.Load(mt940File);
-            foreach (DDBAC.Net.Swift.BACSwiftStatementLine aLine in s2.StatementLines)
+            DDBAC.Net.Swift.BACSwiftStatement mt940Statement = new DDBAC.Net.Swift.BACSwiftStatement();
+            mt940Statement.Load(mt940File);
+            foreach (DDBAC.Net.Swift.BACSwiftStatementLine aLine in mt940Statement.StatementLines)
             {
                 Statement statement = new Statement();
                 Statements.Add(statement);
                 Assign(statement, aLine, false);
             }
 
-            string mtxxx = "D:\\MT942.txt";
-            if (System.IO.File.Exists(mtxxx))
+            string mt942File = "D:\\MT942.txt";
+            if (System.IO.File.Exists(mt942File))
             {
-                DDBAC.Net.Swift.BACSwiftInterimTransactionReport s3 = new DDBAC.Net.Swift.BACSwiftInterimTransactionReport();
-                s3.Load(mtxxx);
-                foreach (DDBAC.Net.Swift.BACSwiftStatementLine aLine in s3.StatementLines)
+                DDBAC.Net.Swift.BACSwiftInterimTransactionReport mt942Report = new DDBAC.Net.Swift.BACSwiftInterimTransactionReport();
+                mt942Report.Load(mt942File);
+                foreach (DDBAC.Net.Swift.BACSwiftStatementLine aLine in mt942Report.StatementLines)
                 {
                     Statement statement = new Statement();
                     NonBookedStatements.Add(statement);

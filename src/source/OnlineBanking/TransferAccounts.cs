@@ -23,12 +23,12 @@ namespace Lannetra.Components.OnlineBanking
 				{
 					if (Account.Iban != acct.IBAN)
 					{
-						var l = new TransferAccount();
-						xfrAccounts.Add(l);
-						l.Name = acct.AcctName;
-						l.Payee = acct.PayeeName_1 + acct.PayeeName_2;
-						l.Iban = acct.IBAN;
-						l.Bic = acct.BIC;
+						var transferAccount = new TransferAccount();
+						xfrAccounts.Add(transferAccount);
+						transferAccount.Name = acct.AcctName;
+						transferAccount.Payee = acct.PayeeName_1 + acct.PayeeName_2;
+						transferAccount.Iban = acct.IBAN;
+						transferAccount.Bic = acct.BIC;
 					}
 				}
 			}

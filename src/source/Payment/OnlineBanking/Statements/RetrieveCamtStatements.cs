@@ -167,12 +167,12 @@ namespace Lannetra.Components.OnlineBanking
         int seq = 0;
         foreach (AcctMvmtsSpecifiedPeriodCamt.Response.__BookedTrans_Camts camts in accntMvmtSpecPeriodCamt.getResponse.BookedTrans_Camts)
         {
-          byte[] data1;
+          byte[] data;
 
           /* 2.) Die Kunden-Transaktionszusammenfassung (BTGS) beinhaltet eine Kopierkopie einer Kontonachricht. Diese Kopie entspricht der unter www.ebics.de abrufbaren CAMT.052- bzw. CAMT.053-Schemadefinition. Das innere XML-Dokument ist dabei in eine Base64-Codierung eingebettet. Die innere XML-Instanz wird ohne deklarierten Namespace übergeben, so daß es möglich ist, eine CAMT-Kontoinformationsnachricht im XML-Dokumentenformat ohne weitere Maßnahmen zu empfangen. */
-          camts.BookedTrans_Camt.GetData(out data1);
+          camts.BookedTrans_Camt.GetData(out data);
 
-          DateTime entryDate = GetEntryDate(data1);
+          DateTime entryDate = GetEntryDate(data);
           if (entryDate != DateTime.MinValue)
           {
             if (lastEntryDate.Date != entryDate.Date)
@@ -184,7 +184,7 @@ namespace Lannetra.Components.OnlineBanking
             string fileNamePart = entryDate.Year.ToString() + "_" + entryDate.Month.ToString("D2") + "_" + entryDate.Day.ToString("D2");
             string filename = accntMvmtSpecPeriodCamt.ExecutingAccount.IBAN + "_" + fileNamePart + "_CAMT_" + (++seq).ToString() + ".XML";
 
-            File.WriteAllBytes(System.IO.Path.Combine(storagePath, filename), data1);
+            File.WriteAllBytes(System.IO.Path.Combine(storagePath, filename), data);
           }
 
           retVal = true;

@@ -41,9 +41,9 @@ namespace Lannetra.Components.OnlineBanking
                 if (param.AcctStatement_Param.ReceiptRequired.HasValue)
                     esp.ReceiptRequired = param.AcctStatement_Param.ReceiptRequired.Value;
 
-                foreach (string _param in param.AcctStatement_Param.Supported_StatementFormats)
+                foreach (string formatCode in param.AcctStatement_Param.Supported_StatementFormats)
                 {
-                    var format = Convert.ToInt32(_param); // or (int)param is not possible.
+                    var format = Convert.ToInt32(formatCode); // or (int)param is not possible.
                     if (format == (int)StatementFormats.Mt940)
                     {
                         esp.MT940Format = true;
