@@ -31,10 +31,10 @@ namespace OnlineBanking.Tests
 
       Contacts loaded = new Banking { DataDirectory = bank.Dir }.GetContacts(xml);
 
-      Contact contact = loaded.FindContact("max", "12030000", SecurityMediaType.PinTanConnection);
+      Contact contact = loaded.FindContact("max", TestBank.BankCode, SecurityMediaType.PinTanConnection);
       Assert.Equal(("max", false, 2), (contact.UserId, contact.IsPersistant, contact.Accounts.Count));
       Assert.Same(contact, loaded.FindContact(new Contact { Name = "max" }));
-      Assert.Null(loaded.FindContact("max", "12030000", SecurityMediaType.KeyFileConnection));
+      Assert.Null(loaded.FindContact("max", TestBank.BankCode, SecurityMediaType.KeyFileConnection));
       Assert.Equal(string.Empty, new Banking { DataDirectory = bank.Dir }.GetContacts("").GetContactsAsXml());
     }
 
@@ -48,7 +48,7 @@ namespace OnlineBanking.Tests
       contact.Save();
 
       Assert.False(File.Exists(Path.Combine(bank.Dir, "Contacts.xml")));
-      Assert.Same(contact, bank.Contacts.FindContact("max", "12030000", SecurityMediaType.PinTanConnection));
+      Assert.Same(contact, bank.Contacts.FindContact("max", TestBank.BankCode, SecurityMediaType.PinTanConnection));
       bank.Contacts.Delete(contact);
       Assert.Equal(0, bank.Contacts.Count);
     }
@@ -305,7 +305,7 @@ namespace OnlineBanking.Tests
       using TestBank bank = new TestBank();
       Contact contact = bank.NewContact();
       string simulation = Path.Combine(bank.Dir, "simulation.xml");
-      File.WriteAllText(simulation, File.ReadAllText(Path.Combine(bank.Dir, "12030000.bank.xml")).Replace("Wartungsarbeiten", "Simulation"));
+      File.WriteAllText(simulation, File.ReadAllText(Path.Combine(bank.Dir, TestBank.BankCode + ".bank.xml")).Replace("Wartungsarbeiten", "Simulation"));
 
       Connection connection = new Connection { SimulationFile = simulation };
       connection.Connect(contact, "12345", IntPtr.Zero);

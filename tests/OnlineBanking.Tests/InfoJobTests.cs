@@ -196,8 +196,8 @@ namespace OnlineBanking.Tests
 
       // The library moves the bookings before the date into the opening balance itself.
       Assert.Equal((2075m, 2175m), (statements.OpeningBalanceAmount, statements.ClosingBalanceAmount));
-      Statement rate = Assert.Single(List(statements.Statements));
-      Assert.Equal((100m, new DateTime(2026, 11, 30), "Sparrate"), (rate.Amount, rate.EntryDate, rate.Memo));
+      Statement instalment = Assert.Single(List(statements.Statements));
+      Assert.Equal((100m, new DateTime(2026, 11, 30), "Sparrate"), (instalment.Amount, instalment.EntryDate, instalment.Memo));
     }
 
     [Fact]

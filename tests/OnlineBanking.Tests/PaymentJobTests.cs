@@ -280,9 +280,9 @@ namespace OnlineBanking.Tests
 
       StandingOrder rent = RetrieveStanding()[0];
       (rent.Iban, rent.State) = (Ing, OrderState.Modified);
-      SendStandingOrders payee = SendStanding(rent);
-      Assert.Equal(9010, payee.ResultCode);
-      Assert.Contains("Iban", payee.ErrorMessage);
+      SendStandingOrders payeeChange = SendStanding(rent);
+      Assert.Equal(9010, payeeChange.ResultCode);
+      Assert.Contains("Iban", payeeChange.ErrorMessage);
       (rent.Iban, rent.OrderId, rent.State) = (Postbank, "DA99", OrderState.Deleted);
       Assert.Equal(9330, SendStanding(rent).ResultCode);
       Assert.False(rent.Accepted);
