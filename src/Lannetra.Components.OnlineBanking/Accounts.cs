@@ -129,7 +129,7 @@ namespace Lannetra.Components.OnlineBanking
                 {
                     return false;
                 }
-                if (item.alignment == 0 && i != 0)
+                if (item.alignment == 0 && accountnumber.Substring(0, i).Trim('0').Length > 0)
                 {
                     return false;
                 }

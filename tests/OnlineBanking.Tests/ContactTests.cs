@@ -192,6 +192,7 @@ namespace OnlineBanking.Tests
       Assert.Equal("Girokonto", accounts.FindAccount("12 3456 7890", "", "EUR", false).Name);
       Assert.Null(accounts.FindAccount("3456-7890", "", "EUR", false));
       Assert.Equal("Depot", accounts.FindAccount("98765", "", "EUR", true).Name);
+      Assert.Equal("Depot", accounts.FindAccount("98 765", "", "EUR", true).Name);
       Assert.Null(accounts.FindAccount("1234567890", "", "USD", false));
       Assert.Equal("Depot", accounts.FindAccount("DE50120300009876543210").Name);
     }
